@@ -12,8 +12,8 @@ namespace MapEditor
 	public class TileMapManager
 	{
 		public TileSetManager tsManager;
-		private Image mapImage;
-		private ArrayList tileArray;
+		private Image mapImage = new Bitmap(1,1);
+		private ArrayList tileArray = new ArrayList();
 		public int tWidth,tHeight;
 		public int pWidth,pHeight;
 		
