@@ -661,6 +661,12 @@ namespace MapEditor
 			// offset 128 gives 168.
 			mapInfoLbl.Text = "World Position: " + (e.X + tileMapManager.mXTileOffset) + "," +  
 				(e.Y + tileMapManager.mYTileOffset) + "  Mouse Position: " + e.X + "," + e.Y;
+
+			// While the right button drags, the selection rectangle is drawn over the map.
+			if(bMouseCap)
+			{
+				tileMapManager.DrawSelRectangle(mX, mY, e.X, e.Y, mapPicBox);
+			}
 		}
 
 		private void mapPicBox_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)

@@ -189,9 +189,8 @@ namespace MapEditor
 
 					int		numModels = 0;
 
-					// append the path with a "\\".  this makes multiple file loads
-					// much easier to handle (tbh, wasnt sure how to handle it the previous way)
-					String		modelNamePath = Path.GetDirectoryName(openFileDlg.FileName) + "\\";
+					// the folder of the set file; model names are joined to it with Path.Combine
+					String		modelNamePath = Path.GetDirectoryName(openFileDlg.FileName);
 
 					try
 					{
@@ -215,7 +214,7 @@ namespace MapEditor
 						{
 							// The directory prefix is stripped again here, so only the bare name
 							// without ".x" is kept.
-							tmpChar = Path.GetFileNameWithoutExtension(modelNamePath+tmpChar);
+							tmpChar = Path.GetFileNameWithoutExtension(Path.Combine(modelNamePath, tmpChar));
 							AddModel(tmpChar);
 
 							

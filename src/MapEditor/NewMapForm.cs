@@ -246,9 +246,12 @@ namespace MapEditor
 			{
 				int		x, y;
 
-				// An empty box makes Convert.ToInt32 throw.
-				x = Convert.ToInt32(WidthTextBox.Text);
-				y = Convert.ToInt32(HeightTextBox.Text);
+				// An empty box is not a number and is refused.
+				if (!int.TryParse(WidthTextBox.Text, out x) || !int.TryParse(HeightTextBox.Text, out y))
+				{
+					MessageBox.Show("Map width and height must be numbers.");
+					return;
+				}
 
 				// make sure that we didnt get 0 or a -1
 				if (x > 0 && x <= MAX_MAP_SIZE && y > 0 && y <= MAX_MAP_SIZE)
@@ -258,8 +261,11 @@ namespace MapEditor
 					mainForm.RedrawMapPicBox();
 					mainForm.tileMapManager.InitScrollBars(mainForm.mapVScrollBar, mainForm.mapHScrollBar, mainForm.mapPicBox);
 
-					// Placed models belong to the old map's coordinates.
+					// Placed objects belong to the old map's coordinates.
 					mainForm.modelManager.DeleteAllModels();
+					mainForm.redSpawnPointManager.DeleteAllPoints();
+					mainForm.blueSpawnPointManager.DeleteAllPoints();
+					mainForm.pathNodeManager.DeleteAllPoints();
 				}
 
 			}

@@ -245,6 +245,14 @@ namespace MapEditor
         }
       }
       m_pathPointArray.Remove(pathPoint);
+
+      // The nodes after the removed one move down by one, and so do the links to them.
+      for (int i = 0; i < m_pathPointArray.Count; i++)
+      {
+        PathNode node = (PathNode)m_pathPointArray[i];
+        if (node.m_nextNodeIndex > index) node.m_nextNodeIndex--;
+        if (node.m_prevNodeIndex > index) node.m_prevNodeIndex--;
+      }
     }
 
     /////////////////////////////////////////////

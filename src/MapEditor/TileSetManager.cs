@@ -88,7 +88,7 @@ namespace MapEditor
 						fWriterer.WriteLine();
 					}
 					fWriterer.Close();
-					string bmpSavePath = Path.GetDirectoryName(saveFileDlg.FileName) + "\\";
+					string bmpSavePath = Path.GetDirectoryName(saveFileDlg.FileName);
 
 					for(int i=0; i<tileImageList.Images.Count; i++)
 					{
@@ -96,11 +96,11 @@ namespace MapEditor
 						{
 							if(m_tileNames.Count > i)
 							{
-								tileImageList.Images[i].Save(bmpSavePath + m_tileNames[i],System.Drawing.Imaging.ImageFormat.Bmp);
+								tileImageList.Images[i].Save(Path.Combine(bmpSavePath, (string)m_tileNames[i]),System.Drawing.Imaging.ImageFormat.Bmp);
 							}
 							else
 							{
-								tileImageList.Images[i].Save(bmpSavePath + "tile" + i + ".bmp",
+								tileImageList.Images[i].Save(Path.Combine(bmpSavePath, "tile" + i + ".bmp"),
 									System.Drawing.Imaging.ImageFormat.Bmp);
 							}
 						}
@@ -161,7 +161,7 @@ namespace MapEditor
 						throw new Exception("Error reading second field of Tile Set");
 					}
 					fReader.ReadLine();
-					string bmpLoadPath = Path.GetDirectoryName(openFileDlg.FileName) + "\\";
+					string bmpLoadPath = Path.GetDirectoryName(openFileDlg.FileName);
 					for(int i=0; i<numBMPs; i++)
 					{
 						s = "";
@@ -171,7 +171,7 @@ namespace MapEditor
 						}											
 						try 
 						{
-							AddTileToSet(Image.FromFile(bmpLoadPath+s));
+							AddTileToSet(Image.FromFile(Path.Combine(bmpLoadPath, s)));
 							this.m_tileNames.Add(s);
 						}
 						catch

@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace MapEditor.Tests
+{
+    /// <summary>
+    /// Answers the dialogs that the program's own code shows while an action runs: a file dialog
+    /// gets the next queued file name(s) and its OK button; a message box is recorded and closed
+    /// with its first button (Yes or OK), or with the queued answer.
+    /// </summary>
+    public static class Ui
+    {
+        const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
+        public static readonly List<string> Messages = new List<string>();
+        public static readonly Queue<DialogResult> Answers = new Queue<DialogResult>();
+
+        public static void Run(Action action, params string[] fileNames)
+        {
+            var files = new Queue<string>(fileNames);
+            var timer = new Timer { Interval = 30 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (form.GetType().Name == "MessageBoxForm")
+                    {
+                        Messages.Add((string)Field(form, "msgbox_text"));
+                        var buttons = (Button[])Field(form, "buttons");
+                        var want = Answers.Count > 0 ? Answers.Dequeue() : buttons[0].DialogResult;
+                        buttons.First(b => b != null && b.DialogResult == want).PerformClick();
+                    }
+                    else if (form.GetType().Name == "DialogForm" && form.Visible)
+                    {
+                        object dialog = Field(form, "owner");
+                        if (!(dialog is FileDialog) || files.Count == 0) continue;
+                        ((ComboBox)Field(dialog, "fileNameComboBox")).Text = files.Dequeue();
+                        ((Button)Field(dialog, "openSaveButton")).PerformClick();
+                    }
+                }
+            };
+            timer.Start();
+            try { action(); }
+            finally { timer.Stop(); timer.Dispose(); }
+        }
+
+        /// <summary>Several files for one multi-select open dialog.</summary>
+        public static string Many(params string[] paths)
+        {
+            return string.Join(" ", paths.Select(p => "\"" + p + "\""));
+        }
+
+        public static object Field(object target, string name)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, Any | BindingFlags.DeclaredOnly);
+                if (f != null) return f.GetValue(target);
+            }
+            throw new MissingFieldException(target.GetType().Name, name);
+        }
+
+        public static void Call(object target, string method, params object[] args)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                MethodInfo m = t.GetMethods(Any | BindingFlags.DeclaredOnly)
+                    .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+                if (m != null) { m.Invoke(target, args); return; }
+            }
+            throw new MissingMethodException(target.GetType().Name, method);
+        }
+
+        public static MouseEventArgs Mouse(MouseButtons button, int x, int y, int clicks = 1)
+        {
+            return new MouseEventArgs(button, clicks, x, y, 0);
+        }
+    }
+}
