@@ -200,7 +200,7 @@ namespace mapEditor
 			
 			FormS form2 = sender as FormS;
 			if (!form2.Focused) return;
-            if (isMouseDown != FormClick.None) return;
+            if (isMouseDown == FormClick.None) return;
             isMouseDown = FormClick.None;
 
 			Point p = C.getTileCoordinate(new Point(e.X, e.Y), slideX, slideY, mag);
@@ -230,7 +230,7 @@ namespace mapEditor
         {
             int mapWidth = C.mapDataList[C.layerNum].gCol;
             int mapHeight = C.mapDataList[C.layerNum].gRow;
-            if (isMouseDown != FormClick.None) return;
+            if (isMouseDown == FormClick.None) return;
             Point pos;
             pos = C.getTileCoordinate(new Point(e.X, e.Y), slideX, slideY, mag);
 

@@ -130,12 +130,10 @@ namespace mapEditor {
         /// </summary>
         public void changePastable()
         {
-            // This toggles rather than sets, so each call must pair with a real change in copy
-            // state or the flag and the menu item drift apart.
-            existsCopyData = !existsCopyData;
-            // The menu item is toggled in step with the flag, so both stay equal only while every
-            // change goes through here.
-            mapEditor.form.mi24.Enabled = !mapEditor.form.mi24.Enabled;
+            // A copy always leaves copy data behind, so the flag and the Paste item are set, not
+            // toggled: copying again keeps Paste enabled.
+            existsCopyData = true;
+            mapEditor.form.mi24.Enabled = true;
         }
         public bool getPastable()
         {
@@ -347,7 +345,7 @@ namespace mapEditor {
             // Always uses the currently selected layer, so the caller must have focused this layer
             // first, as onClick_buImgLoad does.
             mapEditor.formS.initScrollBar(C.mapDataList[C.layerNum].bm.Width, C.mapDataList[C.layerNum].bm.Height);
-            mapEditor.form.initScrollBar(C.col * C.tileHeight, C.row * C.tileWidth);
+            mapEditor.form.initScrollBar(C.col * C.tileWidth, C.row * C.tileHeight);
             mapEditor.form.repaint();
             mapEditor.formS.init_A();
             if (imgPath == "kara.bmp")

@@ -8,6 +8,11 @@ namespace mapEditor {
     /// </summary>
     public delegate void func2(int[] a);
 
+    /// <summary>
+    /// Callback that receives the chosen file name (C.openFile).
+    /// </summary>
+    public delegate void func(string fileName);
+
     ///
     /// コマンド操作を実現するインターフェース
     /// 
