@@ -487,8 +487,7 @@ namespace WindowsApplication1
         /// </summary>
         private void LoadFile()
         {
-            // 確認
-            AskSave(MessageBoxButtons.YesNo, MessageBoxDefaultButton.Button1);
+            // Each caller has already asked about unsaved changes, before FileName changed.
 
             // ファイル名がないときは終了
             if (FileName.Text == "") return;
@@ -691,9 +690,9 @@ namespace WindowsApplication1
             // たぶん相対パスを設定
             try
             {
-                // The trailing backslash makes the base a directory. Project C:\a\s.map and image
+                // The trailing separator makes the base a directory. Project C:\a\s.map and image
                 // C:\img\t.png give "../img/t.png".
-                Uri basefile = new Uri(Path.GetDirectoryName(FileName.Text) + "\\");
+                Uri basefile = new Uri(Path.GetDirectoryName(FileName.Text) + Path.DirectorySeparatorChar);
                 Uri target = new Uri(Path.GetFullPath(ImageName.Text));
                 String relativefile = basefile.MakeRelativeUri(target).ToString();
 
@@ -1212,7 +1211,7 @@ namespace WindowsApplication1
                 int hWnd = 0;
                 // The .dat path is quoted, and the trailing space lets the window mode index and
                 // test-end flag follow as further arguments.
-                string filename = "\"" + Path.GetDirectoryName(FileName.Text) + "\\" + Path.GetFileNameWithoutExtension(FileName.Text) + ".dat\" ";
+                string filename = "\"" + Path.Combine(Path.GetDirectoryName(FileName.Text), Path.GetFileNameWithoutExtension(FileName.Text)) + ".dat\" ";
                 // If the game is already running, the stage file is sent to its window instead of
                 // starting a second copy.
                 hWnd = FindWindow("東方萃氾紀", null); //ウィンドウの検索
@@ -1248,7 +1247,7 @@ namespace WindowsApplication1
 
         private void 内容CToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            System.Diagnostics.Process.Start(Path.GetDirectoryName(Application.ExecutablePath)+"\\manual\\index.html");
+            System.Diagnostics.Process.Start(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "manual", "index.html"));
         }
 
         private void 作者WebToolStripMenuItem_Click(object sender, EventArgs e)
