@@ -30,8 +30,9 @@ namespace MapEditor.Tests
                     {
                         Messages.Add((string)Field(form, "msgbox_text"));
                         var buttons = (Button[])Field(form, "buttons");
-                        var want = Answers.Count > 0 ? Answers.Dequeue() : buttons[0].DialogResult;
-                        buttons.First(b => b != null && b.DialogResult == want).PerformClick();
+                        // Mono's message box buttons are told apart by their text (Yes, No, ...)
+                        string want = Answers.Count > 0 ? Answers.Dequeue().ToString() : buttons[0].Text;
+                        buttons.First(b => b != null && b.Text == want).PerformClick();
                     }
                     else if (form.GetType().Name == "DialogForm" && form.Visible)
                     {
