@@ -91,14 +91,13 @@ namespace MapEditor.Windows
             isItBackgroundTexture = true;
         }
         /// <summary>
-        /// mapWidth is stored in MAPHEIGHT and mapHeight in MAPWIDTH. Both go into the array as
-        /// [MAPHEIGHT, MAPWIDTH].
+        /// The map array is [MAPHEIGHT, MAPWIDTH], that is [rows, columns].
         /// </summary>
         public EditorWnd(int mapWidth, int mapHeight)
         {
             InitializeComponent();
-            MAPHEIGHT = mapWidth;
-            MAPWIDTH = mapHeight;
+            MAPHEIGHT = mapHeight;
+            MAPWIDTH = mapWidth;
 
             map = new MapCell[MAPHEIGHT, MAPWIDTH];
             activeTexture = LoadImage("Images\\Terrain\\dirt0.png");
@@ -131,6 +130,7 @@ namespace MapEditor.Windows
                 MessageBox.Show("Каталог Images пошкоджений!\nНе вдалося знайти файл back1.jpg\nБудь ласка, оновіть клієнт, або запустіть GameChecker.exe", 
                     "Відсутній файл у каталозі Images", MessageBoxButton.OK, MessageBoxImage.Error);
                 this.Close();
+                return;
             }
             (loadingGrid.Background as ImageBrush).Stretch = Stretch.Fill;
         }
@@ -292,13 +292,12 @@ namespace MapEditor.Windows
 
         private MapCell GetMapCell(Point coords)
         {
-            // One pixel is added before the integer division by 48. For example, y = 47 gives 48 /
-            // 48 = row 1, and y = 46 gives row 0. Indexes beyond the map clamp to the last row or
-            // column; negative inputs are not clamped.
-            int Y = (int)(coords.Y + 1) / CELLHEIGHT;
+            // Integer division by 48: y = 0 to 47 is row 0 and y = 48 is row 1. Indexes beyond the
+            // map clamp to the last row or column; negative inputs are not clamped.
+            int Y = (int)coords.Y / CELLHEIGHT;
             if (Y >= MAPHEIGHT)
                 Y = MAPHEIGHT - 1;
-            int X = (int)(coords.X + 1) / CELLWIDTH;
+            int X = (int)coords.X / CELLWIDTH;
             if (X >= MAPWIDTH)
                 X = MAPWIDTH - 1;
             return map[Y, X];
@@ -308,10 +307,10 @@ namespace MapEditor.Windows
         {
             // This uses the same conversion as GetMapCell but returns (column, row) as a Point.
             // That Point feeds the Uid strings and the canvas positions.
-            int Y = (int)((coords.Y + 1) / CELLHEIGHT);
+            int Y = (int)(coords.Y / CELLHEIGHT);
             if (Y >= MAPHEIGHT)
                 Y = MAPHEIGHT - 1;
-            int X = (int)(coords.X + 1) / CELLWIDTH;
+            int X = (int)coords.X / CELLWIDTH;
             if (X >= MAPWIDTH)
                 X = MAPWIDTH - 1;
             return new Point(X, Y);

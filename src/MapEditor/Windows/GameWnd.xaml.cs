@@ -155,8 +155,9 @@ namespace MapEditor.Windows
                                 MessageBoxButton.OK,
                                 MessageBoxImage.Error);
 
-                // Close is followed by the Stretch line below, which still runs after the catch.
+                // Returning here avoids the Stretch line below, since no ImageBrush was assigned.
                 this.Close();
+                return;
             }
 
             (loadingGrid.Background as ImageBrush).Stretch = Stretch.Fill;
@@ -1035,13 +1036,12 @@ namespace MapEditor.Windows
         /// <returns>Требуемая ячейка</returns>
         private GameMapCell GetMapCell(Point coords)
         {
-            // The +1 shifts the click one pixel before flooring, so a click at y=47 gives
-            // (47+1)/48 = 1 and falls into row 1, not row 0. Indexes above the last row or column
-            // are clamped to it. Negative coordinates are not clamped.
-            int h = (int)((coords.Y + 1) / CELLHEIGHT);
+            // A click at y=0 to 47 falls into row 0 and y=48 into row 1. Indexes above the last
+            // row or column are clamped to it. Negative coordinates are not clamped.
+            int h = (int)(coords.Y / CELLHEIGHT);
             if (h >= MAPHEIGHT) h = MAPHEIGHT - 1;
 
-            int w = (int)((coords.X + 1) / CELLWIDTH);
+            int w = (int)(coords.X / CELLWIDTH);
             if (w >= MAPWIDTH) w = MAPWIDTH - 1;
             return map[h, w];
         }
@@ -1052,10 +1052,10 @@ namespace MapEditor.Windows
         /// </summary>
         private Point GetMapCellIndexes(Point coords)
         {
-            int h = (int)((coords.Y + 1) / CELLHEIGHT);
+            int h = (int)(coords.Y / CELLHEIGHT);
             if (h >= MAPHEIGHT) h = MAPHEIGHT - 1;
 
-            int w = (int)((coords.X + 1) / CELLWIDTH);
+            int w = (int)(coords.X / CELLWIDTH);
             if (w >= MAPWIDTH) w = MAPWIDTH - 1;
             return new Point(w, h);
         }
@@ -1329,6 +1329,7 @@ namespace MapEditor.Windows
                     {
                         DrowTexture(clickPoint, activePurchase.ImageData);
                         cell.UnitStatus = Unit.CanDestroy;
+                        cell.CellStatus = CellStatus.Building;
 
                         switch (activePurchase.Title)
                         {
@@ -1640,21 +1641,24 @@ namespace MapEditor.Windows
                         var dialog = new Forms.SaveFileDialog();
 
                         dialog.AddExtension = true;
-                        dialog.DefaultExt = "mp";
-                        dialog.Filter = "Map data | *.mp";
+                        dialog.DefaultExt = "save";
+                        dialog.Filter = "Game save | *.save";
 
                         var dialogResult = dialog.ShowDialog();
 
                         if (dialogResult == Forms.DialogResult.OK)
                         {
-                            // The file holds a line with the height and width, one line per player
-                            // ("fraction gold income"), then one line per row. Each cell is a
-                            // background code, an item code or "000", and an "n" terminator.
+                            // The game save that InGameMenuWnd writes and loads: a line with the
+                            // height and width, one line per player ("fraction gold income"), then
+                            // one line per row. Each cell is a background code, an item code or
+                            // "000", the four statuses as hex digits, and a ";" terminator.
                             List<string> mapData = new List<string>();
                             string mapLine = string.Empty;
                             mapData.Add($"{MAPHEIGHT} {MAPWIDTH}");
-                            // Saves the stored player values. The active player's current counters
-                            // are copied there only at the end of a turn.
+                            // Saves the stored player values, with the active player's current
+                            // counters copied there first.
+                            players[currentPlayer - 1].GoldStorage = playerGoldStorage;
+                            players[currentPlayer - 1].GoldPerStep = playerGoldPerStep;
                             foreach (var player in players)
                             {
                                 mapData.Add($"{(int)player.Fraction} {player.GoldStorage} {player.GoldPerStep}");
@@ -1691,7 +1695,7 @@ namespace MapEditor.Windows
                                     }
                                     else mapLine += "000";
 
-                                    mapLine += "n";
+                                    mapLine += $"{(int)map[h, w].CellStatus:X}{(int)map[h, w].TerritoryStatus:X}{(int)map[h, w].BuildStatus:X}{(int)map[h, w].UnitStatus:X};";
                                 }
                                 mapData.Add(mapLine);
                             }
@@ -1747,7 +1751,9 @@ namespace MapEditor.Windows
             else if(e.Key == Key.Escape)
             {
                 // The in-game menu gets the live map and players, plus the size as (height,
-                // width).
+                // width). The active player's counters are stored first, so a save holds them.
+                players[currentPlayer - 1].GoldStorage = playerGoldStorage;
+                players[currentPlayer - 1].GoldPerStep = playerGoldPerStep;
                 InGameMenuWnd gameMenu = new InGameMenuWnd(this, map, players, new Point(MAPHEIGHT, MAPWIDTH), mainWindow);
                 gameMenu.ShowDialog();
             }

@@ -70,7 +70,7 @@ namespace MapEditor.Windows
         /// <summary>
         /// Save layout: a "width height" line, then one "fraction gold goldPerStep" line per
         /// player, then one line per map row in which each cell is a background key, an item key or
-        /// "000", and a ";".
+        /// "000", its cell, territory, building and unit statuses as one hex digit each, and a ";".
         /// </summary>
         private void SaveGame()
         {
@@ -120,7 +120,7 @@ namespace MapEditor.Windows
                         }
                         else
                             lineToAdd += "000";
-                        lineToAdd += ";";
+                        lineToAdd += $"{(int)map[i, y].CellStatus:X}{(int)map[i, y].TerritoryStatus:X}{(int)map[i, y].BuildStatus:X}{(int)map[i, y].UnitStatus:X};";
                     }
                     lines.Add(lineToAdd);
                 }
@@ -186,21 +186,21 @@ namespace MapEditor.Windows
                     }
                 }
 
-                cellWidth = lineWidth;
-                cellHeight = lineHeight;
+                // Cells are 48 pixels square, as in GameWnd.
+                cellWidth = 48;
+                cellHeight = 48;
                 GameMapCell[,] mapToCreate = new GameMapCell[lineWidth, lineHeight];
                 for (int x = start; x < lineWidth + start; x++)
                 {
                     for (int i = 0; i < lineHeight; i++)
                     {
-                        // Each cell is read as a fixed 7-character block made of a 3-character
-                        // back key, a 3-character front key and one more character. A cell written
-                        // by SaveGame (two 3-character keys and ';') is also 7 characters, so the
-                        // last character is ';' and charPlayer always holds ';' for such files.
-                        string cellCode = lines[x].Substring(i * 7, 7);
+                        // Each cell is read as a fixed 11-character block, as SaveGame writes it: a
+                        // 3-character back key, a 3-character front key, four hex status digits
+                        // (cell, territory, building, unit) and ';'.
+                        string cellCode = lines[x].Substring(i * 11, 11);
                         string back = cellCode.Substring(0, 3);
                         string front = cellCode.Substring(3, 3);
-                        char charPlayer = cellCode.Last();
+                        int[] status = cellCode.Substring(6, 4).Select(c => Convert.ToInt32(c.ToString(), 16)).ToArray();
                         Image backImage = new Image() 
                         {
                             Source = new BitmapImage(new System.Uri(Directory.GetCurrentDirectory() + "\\" + Keys.SingleOrDefault(u => u.Key == back).Path)),
@@ -221,20 +221,21 @@ namespace MapEditor.Windows
                         }
                         if(front != "000")
                         {
-                            // The first point is the cell's top-left corner in pixels, using the
-                            // map dimensions as the cell size. The second point's Y uses x and not
-                            // x - start, so it is shifted by start rows.
+                            // The points are the cell's top-left and bottom-right corners in
+                            // pixels.
                             mapToCreate[x - start, i] = new GameMapCell(new BitmapImage(new System.Uri(Directory.GetCurrentDirectory() + "\\" + Keys.SingleOrDefault(u => u.Key == back).Path)),
                                 new BitmapImage(new System.Uri(Directory.GetCurrentDirectory() + "\\" + Keys.SingleOrDefault(u => u.Key == front).Path)),
                                 new Point(i * cellHeight, (x - start) * cellWidth),
-                                new Point((i + 1) * cellHeight, x * cellWidth));
+                                new Point((i + 1) * cellHeight, (x - start + 1) * cellWidth),
+                                (CellStatus)status[0], (Territory)status[1], (Building)status[2], (Unit)status[3]);
                         }
                         else
                         {
                             mapToCreate[x - start, i] = new GameMapCell(new BitmapImage(new System.Uri(Directory.GetCurrentDirectory() + "\\" + Keys.SingleOrDefault(u => u.Key == back).Path)),
                                null,
                                new Point(i * cellHeight, (x - start) * cellWidth),
-                               new Point((i + 1) * cellHeight, x * cellWidth));
+                               new Point((i + 1) * cellHeight, (x - start + 1) * cellWidth),
+                               (CellStatus)status[0], (Territory)status[1], (Building)status[2], (Unit)status[3]);
                         }
 
                     }
@@ -242,7 +243,7 @@ namespace MapEditor.Windows
                 }
                 map = mapToCreate;
                 players = playersToAdd;
-                size = new Point(cellWidth, cellHeight);
+                size = new Point(lineWidth, lineHeight);
             }
         }
 

@@ -31,7 +31,7 @@ namespace MapEditor.Windows
             }
             catch (FileNotFoundException notFound)
             {
-                System.Windows.MessageBox.Show("Каталог Images пошкоджений!\nНе вдалося знайти файл back1.jpg" +
+                System.Windows.MessageBox.Show("Каталог Images пошкоджений!\nНе вдалося знайти файл menubg.jpg" +
                     "\nБудь ласка, оновіть клієнт, або запустіть GameChecker.exe", "Відсутній файл у каталозі Images",
                     System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
                 this.Close();
