@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -11,7 +12,7 @@ namespace MapEditor.Tests
     /// gets the next queued file name(s) and its OK button; a message box is recorded and closed
     /// with its first button (Yes or OK), or with the queued answer.
     /// </summary>
-    public static class Ui
+    internal static class Ui
     {
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
@@ -20,6 +21,10 @@ namespace MapEditor.Tests
 
         public static void Run(Action action, params string[] fileNames)
         {
+            // Mono's file dialog opens in the folder it used last (kept in ~/.mono/mwf_config) and
+            // hangs when that folder is gone, as the tests' temporary folders are.
+            typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig").GetMethod("SetValue")
+                .Invoke(null, new object[] { "FileDialog", "LastFolder", Path.GetTempPath() });
             var files = new Queue<string>(fileNames);
             var timer = new Timer { Interval = 30 };
             timer.Tick += (s, e) =>
