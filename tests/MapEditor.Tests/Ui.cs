@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -22,9 +21,10 @@ namespace MapEditor.Tests
         public static void Run(Action action, params string[] fileNames)
         {
             // Mono's file dialog opens in the folder it used last (kept in ~/.mono/mwf_config) and
-            // hangs when that folder is gone, as the tests' temporary folders are.
+            // hangs when that folder is gone, as the tests' temporary folders are: it opens in the
+            // tests' own folder instead.
             typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig").GetMethod("SetValue")
-                .Invoke(null, new object[] { "FileDialog", "LastFolder", Path.GetTempPath() });
+                .Invoke(null, new object[] { "FileDialog", "LastFolder", AppDomain.CurrentDomain.BaseDirectory });
             var files = new Queue<string>(fileNames);
             var timer = new Timer { Interval = 30 };
             timer.Tick += (s, e) =>
