@@ -43,7 +43,7 @@ namespace MapEditor.Tests
             foreach (string file in Directory.GetFiles(from)) File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
         }
 
-        string Run(string scenario, string argument = null)
+        void Run(string scenario, string argument = null)
         {
             var start = new ProcessStartInfo("mono", "\"" + Path.Combine(root, "editor", "StageEditor.Driver.exe") + "\"" +
                 (argument == null ? "" : " \"" + argument + "\""))
@@ -62,7 +62,6 @@ namespace MapEditor.Tests
                 if (!ended) p.Kill();
                 Assert.True(ended, scenario + " did not end");
                 Assert.True(p.ExitCode == 0, scenario + " failed:\n" + errors.Result + output.Result);
-                return output.Result;
             }
         }
 
