@@ -258,14 +258,14 @@ namespace MapEditor
 				{
 					mainForm.tileMapManager.CreateNewMap(x, y);
 
-					mainForm.RedrawMapPicBox();
-					mainForm.tileMapManager.InitScrollBars(mainForm.mapVScrollBar, mainForm.mapHScrollBar, mainForm.mapPicBox);
-
 					// Placed objects belong to the old map's coordinates.
 					mainForm.modelManager.DeleteAllModels();
 					mainForm.redSpawnPointManager.DeleteAllPoints();
 					mainForm.blueSpawnPointManager.DeleteAllPoints();
 					mainForm.pathNodeManager.DeleteAllPoints();
+
+					mainForm.RedrawMapPicBox();
+					mainForm.tileMapManager.InitScrollBars(mainForm.mapVScrollBar, mainForm.mapHScrollBar, mainForm.mapPicBox);
 				}
 
 			}

@@ -245,6 +245,8 @@ namespace MapEditor
         }
       }
       m_pathPointArray.Remove(pathPoint);
+      // A node not found (a duplicate selection entry) changes no link.
+      if (index < 0) return;
 
       // The nodes after the removed one move down by one, and so do the links to them.
       for (int i = 0; i < m_pathPointArray.Count; i++)

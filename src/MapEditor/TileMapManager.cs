@@ -419,23 +419,23 @@ namespace MapEditor
 		}
 
 		/// <summary>
-		/// Existing map data is cleared before the dialog is shown, so cancelling leaves an empty
+		/// Existing map data is cleared only once a file is chosen, so cancelling keeps the current
 		/// map. Any frame that is malformed or has the wrong size throws.
 		/// </summary>
 		public void LoadMap(OpenFileDialog openFileDlg, ModelManager modelManager, MainForm mainFrm)
 		{
-			tileArray.Clear();
-			tileArray.TrimToSize();
-			modelManager.DeleteAllModels();	
-			mainFrm.redSpawnPointManager.DeleteAllPoints();
-			mainFrm.blueSpawnPointManager.DeleteAllPoints();
-			mainFrm.pathNodeManager.DeleteAllPoints();
 			openFileDlg.CheckPathExists = true;
 			openFileDlg.Filter = "Cease Fire Map (*.cfm)|*.cfm";
 			openFileDlg.RestoreDirectory = true;
 			openFileDlg.Multiselect = false;
 			if(openFileDlg.ShowDialog() == DialogResult.OK)
 			{
+				tileArray.Clear();
+				tileArray.TrimToSize();
+				modelManager.DeleteAllModels();	
+				mainFrm.redSpawnPointManager.DeleteAllPoints();
+				mainFrm.blueSpawnPointManager.DeleteAllPoints();
+				mainFrm.pathNodeManager.DeleteAllPoints();
 				Stream fStream;
 				if((fStream = openFileDlg.OpenFile()) != null)
 				{

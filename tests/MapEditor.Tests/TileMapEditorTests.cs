@@ -275,10 +275,13 @@ namespace MapEditor.Tests
         }
 
         [Fact]
-        public void DeletingAPathNodeRenumbersTheLinksOfTheNodesAfterIt()
+        public void DeletingAPathNodeSelectedTwiceRenumbersTheLinksOfTheNodesAfterItOnce()
         {
             PlaceObjects();
             MapMouse(MouseButtons.Right, 100, 300);
+            Ui.Call(form, "MainForm_KeyDown", form, new KeyEventArgs(Keys.ControlKey | Keys.Control));
+            MapMouse(MouseButtons.Right, 100, 300);
+            Ui.Call(form, "MainForm_KeyUp", form, new KeyEventArgs(Keys.None));
             Key(Keys.Delete);
 
             Assert.Equal(2, PathNodes().Count);
@@ -289,7 +292,7 @@ namespace MapEditor.Tests
         }
 
         [Fact]
-        public void NewMapDropsTheOldMapsObjects()
+        public void NewMapDropsTheOldMapsObjectsAndDrawsItWithoutThem()
         {
             PlaceObjects();
             NewMap("5", "5");
@@ -297,6 +300,24 @@ namespace MapEditor.Tests
             Assert.Equal(0, Count(form.redSpawnPointManager, "m_spawnPointArray"));
             Assert.Equal(0, Count(form.blueSpawnPointManager, "m_spawnPointArray"));
             Assert.Empty(PathNodes());
+
+            var shown = (Bitmap)form.mapPicBox.Image.Clone();
+            form.RedrawMapPicBox();
+            var redrawn = (Bitmap)form.mapPicBox.Image;
+            Assert.All(new[] { new Point(100, 100), new Point(200, 100), new Point(150, 300) },
+                p => Assert.Equal(redrawn.GetPixel(p.X, p.Y), shown.GetPixel(p.X, p.Y)));
+        }
+
+        [Fact]
+        public void CancellingOpenMapKeepsTheMapAndItsObjects()
+        {
+            PlaceObjects();
+            Menu("openMapMenu_Click", Ui.Cancel);
+
+            Assert.Equal(100, ((ArrayList)Ui.Field(form.tileMapManager, "tileArray")).Count);
+            Assert.Equal(1, Count(form.modelManager, "m_modelArray"));
+            Assert.Equal(1, Count(form.redSpawnPointManager, "m_spawnPointArray"));
+            Assert.Equal(3, PathNodes().Count);
         }
 
         [Fact]

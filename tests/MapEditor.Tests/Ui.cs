@@ -17,6 +17,8 @@ namespace MapEditor.Tests
 
         public static readonly List<string> Messages = new List<string>();
         public static readonly Queue<DialogResult> Answers = new Queue<DialogResult>();
+        /// <summary>Queued in place of a file name, it presses the file dialog's Cancel.</summary>
+        public const string Cancel = null;
 
         public static void Run(Action action, params string[] fileNames)
         {
@@ -43,7 +45,9 @@ namespace MapEditor.Tests
                     {
                         object dialog = Field(form, "owner");
                         if (!(dialog is FileDialog) || files.Count == 0) continue;
-                        ((ComboBox)Field(dialog, "fileNameComboBox")).Text = files.Dequeue();
+                        string file = files.Dequeue();
+                        if (file == Cancel) { ((Button)Field(dialog, "cancelButton")).PerformClick(); continue; }
+                        ((ComboBox)Field(dialog, "fileNameComboBox")).Text = file;
                         ((Button)Field(dialog, "openSaveButton")).PerformClick();
                     }
                 }
