@@ -154,6 +154,7 @@ namespace WindowsApplication1
                 LoadFile();
                 SaveFile();
             }
+            FileName.Text = "";
             InitStatus();
         }
         private void SetPosLabel()
@@ -258,7 +259,7 @@ namespace WindowsApplication1
             {
                 if (item.Modified) return true;
             }
-            return false;
+            return OtherStatus.Modified;
         }
 
         private DialogResult AskSave(MessageBoxButtons btn, MessageBoxDefaultButton def)
@@ -300,7 +301,8 @@ namespace WindowsApplication1
             int selectedIndex = 0;
             try
             {
-                StreamReader reader = new StreamReader(setting, Encoding.GetEncoding("Shift_JIS"));
+                // A stage opened from the command line has moved the current directory already.
+                StreamReader reader = new StreamReader(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), setting), Encoding.GetEncoding("Shift_JIS"));
                 string l = "";
                 int i = 0;
                 // Settings file layout: entry count, that many recent paths, the selected command,
@@ -310,7 +312,9 @@ namespace WindowsApplication1
                 int.TryParse(reader.ReadLine(), out i);
                 for (int j = 0; j < i; j++)
                 {
-                    OpenedFileList.Add(reader.ReadLine());
+                    // A file opened from the command line is already at the top of the list.
+                    l = reader.ReadLine();
+                    if (!OpenedFileList.Contains(l)) OpenedFileList.Add(l);
                 }
                 i = 0;
 
@@ -526,10 +530,10 @@ namespace WindowsApplication1
                 // key1 = val1 の行を読み込む
                 foreach (RichTextBox item in TextBoxList)
                 {
-                    // A line belongs to the first control whose name appears in it: text boxes
-                    // first, then counters, then combo boxes. The name is taken to start the line
-                    // and the rest is trimmed, so "StageName\tAbc" gives "Abc".
-                    if (strLine.IndexOf(item.Name) >= 0)
+                    // A line belongs to the first control whose name starts it: text boxes
+                    // first, then counters, then combo boxes. The rest is trimmed, so
+                    // "StageName\tAbc" gives "Abc".
+                    if (strLine.StartsWith(item.Name))
                     {
                         item.Text = strLine.Substring(item.Name.Length).Trim();
                         readingError = true;
@@ -540,7 +544,7 @@ namespace WindowsApplication1
                 {
                     foreach (NumericUpDown item in CounterList)
                     {
-                        if (strLine.IndexOf(item.Name) >= 0)
+                        if (strLine.StartsWith(item.Name))
                         {
                             // The value must be an integer. It is clamped to the counter's Minimum
                             // and Maximum, because assigning an out-of-range Value throws.
@@ -555,7 +559,7 @@ namespace WindowsApplication1
                 {
                     foreach (ComboBox item in ComboBoxList)
                     {
-                        if (strLine.IndexOf(item.Name) >= 0)
+                        if (strLine.StartsWith(item.Name))
                         {
                             int val = int.Parse(strLine.Substring(item.Name.Length).Trim());
                             // A negative index becomes 0 and one past the end becomes the last
@@ -1166,7 +1170,7 @@ namespace WindowsApplication1
         private void 貼り付けPToolStripMenuItem_Click(object sender, EventArgs e)
         {
             RichTextBox tb = GetActiveTextBox();
-            if (tb != null && Clipboard.GetDataObject().GetDataPresent(DataFormats.Text))
+            if (tb != null && Clipboard.GetDataObject() != null && Clipboard.GetDataObject().GetDataPresent(DataFormats.Text))
             {
                 tb.Paste();
             }
@@ -1191,7 +1195,7 @@ namespace WindowsApplication1
             元に戻すUToolStripMenuItem.Enabled = tb.CanUndo;
             やり直しRToolStripMenuItem.Enabled = tb.CanRedo;
             切り取りTToolStripMenuItem.Enabled = コピーCToolStripMenuItem.Enabled = tb.SelectionLength > 0;
-            貼り付けPToolStripMenuItem.Enabled = Clipboard.GetDataObject().GetDataPresent(DataFormats.Text);
+            貼り付けPToolStripMenuItem.Enabled = Clipboard.GetDataObject() != null && Clipboard.GetDataObject().GetDataPresent(DataFormats.Text);
             すべて選択AToolStripMenuItem.Enabled = true;
 
 

@@ -43,10 +43,10 @@ namespace MapEditor.Tests
             foreach (string file in Directory.GetFiles(from)) File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
         }
 
-        void Run(string scenario, string argument = null)
+        void Run(string scenario, params string[] arguments)
         {
             var start = new ProcessStartInfo("mono", "\"" + Path.Combine(root, "editor", "StageEditor.Driver.exe") + "\"" +
-                (argument == null ? "" : " \"" + argument + "\""))
+                string.Concat(arguments.Select(a => " \"" + a + "\"")))
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
@@ -104,8 +104,22 @@ namespace MapEditor.Tests
         {
             Run("settings_write");
             Assert.Contains("config", File.ReadAllText(Path.Combine(root, "editor", "setting.ini")));
+            Run("settings_read", Path.Combine(work, "remembered.txt"));
             Run("settings_read");
         }
+
+        [Fact]
+        public void SeveralStagesOnTheCommandLineAreRewrittenAndTheEditorStartsEmpty()
+        {
+            Run("several_prepare");
+            File.Delete(Path.Combine(work, "one.dat"));
+            Run("several_on_command_line", Path.Combine(work, "one.txt"), Path.Combine(work, "two.txt"));
+            Assert.True(File.Exists(Path.Combine(work, "one.dat")));
+            Assert.Contains("StageName\tテスト面", File.ReadAllText(Path.Combine(work, "two.txt"), System.Text.Encoding.GetEncoding("Shift_JIS")));
+        }
+
+        [Fact]
+        public void TheEditMenuOpensWithAnEmptyClipboard() { Run("edit_menu_with_empty_clipboard"); }
 
         [Fact]
         public void AboutShowsTheVersion() { Run("about"); }

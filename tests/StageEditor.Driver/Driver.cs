@@ -81,6 +81,9 @@ static class Driver
         return path;
     }
 
+    /// <summary>Hints that name a box and a counter, without starting with them.</summary>
+    const string Hints = "ヒント1 StageNameは変えない\n最初にBOMBERで壁を壊す";
+
     /// <summary>A stage with every kind of value, saved with Save As under name.</summary>
     static string SavedStage(string name)
     {
@@ -94,7 +97,7 @@ static class Driver
         form2.StartX.Value = 5; form2.StartY.Value = 6; form2.GoalX.Value = 50; form2.GoalY.Value = 20;
         F<ComboBox>("DayTimeCombo").SelectedIndex = 2;
         form2.AddTrapsList.Add(new Form2.C_AddTraps(3, 10, 12));
-        Box("OtherStatus").Text = "ヒント1";
+        Box("OtherStatus").Text = Hints;
         string path = Path.Combine(work, name);
         Press("名前を付けて保存AToolStripMenuItem_Click", path);
         return path;
@@ -111,7 +114,7 @@ static class Driver
         Assert.Equal(2, F<ComboBox>("DayTimeCombo").SelectedIndex);
         var traps = form2.AddTrapsList.Cast<Form2.C_AddTraps>().Select(t => t.type + "@" + t.x + "," + t.y);
         Assert.Equal(new[] { "0@5,6", "1@50,20", "3@10,12" }, traps);
-        Assert.Equal("ヒント1", Box("OtherStatus").Text.Trim());
+        Assert.Equal(Hints, Box("OtherStatus").Text.Trim());
         Assert.DoesNotContain("(*)", form.Text);
     }
 
@@ -131,6 +134,13 @@ static class Driver
         Assert.Equal("更新がありますが記録しますか？", Ui.Messages.Single());
         Assert.Equal("", Box("StageName").Text);
         Assert.Contains("新規ステージ", form.Text);
+
+        Box("OtherStatus").Text = "ヒントだけ";
+        Assert.Contains("(*)", form.Text);
+        Ui.Answers.Enqueue(DialogResult.No);
+        Press("NewButton_Click");
+        Assert.Equal(2, Ui.Messages.Count);
+        Assert.Equal("", Box("OtherStatus").Text);
     }
 
     static void save_and_open()
@@ -190,6 +200,32 @@ static class Driver
         Assert.Equal(3, form2.Limit_MinCount.Value);
         Assert.Contains(form2.AddTrapsList.Cast<Form2.C_AddTraps>(), t => t.type == 2 && t.x == 1 && t.y == 2);
         Assert.Equal("ヒントです", Box("OtherStatus").Text.Trim());
+    }
+
+    static void several_prepare()
+    {
+        SavedStage("one.txt");
+        SavedStage("two.txt");
+    }
+
+    static void several_on_command_line()
+    {
+        Assert.Equal("", Box("FileName").Text);
+        Assert.Contains("新規ステージ", form.Text);
+        Assert.False(F<Button>("ExecGameButton").Enabled);
+        Press("SaveButton_Click", Ui.Cancel);
+    }
+
+    static void edit_menu_with_empty_clipboard()
+    {
+        Box("StageName").Text = "名前";
+        form.ActiveControl = Box("StageName");
+        var edit = F<ToolStripMenuItem>("編集EToolStripMenuItem");
+        Ui.Call(form, "UpdateStripMenu", edit, EventArgs.Empty);
+        Assert.False(F<ToolStripMenuItem>("貼り付けPToolStripMenuItem").Enabled);
+        Assert.True(F<ToolStripMenuItem>("すべて選択AToolStripMenuItem").Enabled);
+        Press("貼り付けPToolStripMenuItem_Click");
+        Assert.Equal("名前", Box("StageName").Text);
     }
 
     static void choose_image()
