@@ -239,6 +239,9 @@ namespace mapEditor
                 }
             }
             mapEditor.form.repaint();
+
+            // Undo history is cleared because its layer indices no longer match the list.
+            mapEditor.form.undoRedoManager.deleteHistory();
         }
 
         public void allPanelDelete()
@@ -362,6 +365,7 @@ namespace mapEditor
                 // entries use the old tile size.
                 C.mapDataList[i].createMapChip();
             }
+            mapEditor.form.initScrollBar(C.col * C.tileWidth, C.row * C.tileHeight);
             mapEditor.form.undoRedoManager.deleteHistory();
         }
 
@@ -375,6 +379,7 @@ namespace mapEditor
             //マップサイズ変更
             C.col = arr[1];
             C.row = arr[0];
+            mapEditor.form.initScrollBar(C.col * C.tileWidth, C.row * C.tileHeight);
             mapEditor.form.undoRedoManager.deleteHistory();
         }
 

@@ -313,9 +313,6 @@ namespace mapEditor
 			Point idxPos = C.getPosFromIdx(C.idx, colMax);
 
 			Bitmap bitmap1 = C.mapDataList[C.layerNum].bm;
-			// The clip covers the whole palette selection, so the preview shows the full
-			// multi-tile block under the cursor.
-			Bitmap bitmap2 = bitmap1.Clone(new Rectangle(C.tileWidth*idxPos.X, C.tileHeight*idxPos.Y, C.tileWidth*C.idxRec.Width, C.tileHeight*C.idxRec.Height), bitmap1.PixelFormat);
 			
 			if(mouseOver){
 				if(cursor.X < C.col && cursor.Y < C.row){
@@ -327,6 +324,9 @@ namespace mapEditor
 					if(C.idx < colMax*rowMax){
 						if(C.isKesigom){
 						}else{
+							// The clip covers the whole palette selection, so the preview shows the full
+							// multi-tile block under the cursor.
+							Bitmap bitmap2 = bitmap1.Clone(new Rectangle(C.tileWidth*idxPos.X, C.tileHeight*idxPos.Y, C.tileWidth*C.idxRec.Width, C.tileHeight*C.idxRec.Height), bitmap1.PixelFormat);
 							g.DrawImage(bitmap2, new Rectangle(pX, pY, wi, he), 0, 0, wi, he, GraphicsUnit.Pixel, ia);
 						}
 					}else{
@@ -355,16 +355,19 @@ namespace mapEditor
 
 		void onClick_undo(object sender, EventArgs e){
 			undoRedoManager.Undo();
+			repaint();
 		}
 
 		void onClick_redo(object sender, EventArgs e){
 			undoRedoManager.Redo();
+			repaint();
 		}
 
 		void onClick_grid(object sender, EventArgs e){
 			MenuItem mi = sender as MenuItem;
 			mi.Checked = !mi.Checked;
 			isGridVisible = !isGridVisible;
+			repaint();
 		}
 
 		void onClick_mapImgWindow(object sender, EventArgs e){
@@ -428,26 +431,29 @@ namespace mapEditor
 			// copied block.
 			Rectangle r = new Rectangle(re.X, re.Y, C.mapDataList[C.layerNum].copyData.GetLength(1), C.mapDataList[C.layerNum].copyData.GetLength(0));
 			changeMapChip(r, C.mapDataList[C.layerNum].copyData);
+			repaint();
 		}
 		
 		void onClick_Om(object sender, EventArgs e){//開く
 			func fn = new func(openMapDataFile);
 			C.openFile(fn, "txtファイル(*.txt)|*.txt|すべてのファイル(*.*)|(*.*)", "読み込むマップデータファイルを選択してください");
-			// The history is cleared after opening because earlier actions refer to the replaced
-			// map's data.
-			undoRedoManager.deleteHistory();
 		}
 
 		void openMapDataFile(String fn){
+			// newCreate, run by setMapData, marks the map unsaved, so the path is set afterwards.
+			C.setMapData(fn, "utf-8");
+
 			C.mapDataPath = fn;
 
 			C.mapName = Path.GetFileName(C.mapDataPath);
 			changeTitle(C.mapName);
 
-			C.setMapData(C.mapDataPath, "utf-8");
+			// The history is cleared after opening because earlier actions refer to the replaced
+			// map's data.
+			undoRedoManager.deleteHistory();
 		}
 		
-		void changeTitle(String str){
+		public void changeTitle(String str){
 			this.Text = str + "  -  マップエディター";
 		}
 

@@ -5,6 +5,8 @@ using System.Reflection;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
 
 namespace mapEditor {
     /// <summary>
@@ -446,6 +448,37 @@ namespace mapEditor {
                 result.Palette = palette;
                 BitmapData srcData = resized.LockBits(new Rectangle(0, 0, resized.Width, resized.Height), ImageLockMode.ReadWrite, resized.PixelFormat);
                 BitmapData dstData = result.LockBits(new Rectangle(0, 0, result.Width, result.Height), ImageLockMode.ReadWrite, result.PixelFormat);
+                // Each 24bpp pixel becomes the index of the nearest palette colour.
+                byte[] src = new byte[srcData.Stride * resized.Height];
+                byte[] dst = new byte[dstData.Stride * result.Height];
+                Marshal.Copy(srcData.Scan0, src, 0, src.Length);
+                Dictionary<int, byte> indexOf = new Dictionary<int, byte>();
+                for (int y = 0; y < result.Height; y++)
+                {
+                    for (int x = 0; x < result.Width; x++)
+                    {
+                        int p = y * srcData.Stride + x * 3;
+                        Color c = Color.FromArgb(src[p + 2], src[p + 1], src[p]);
+                        byte index;
+                        if (!indexOf.TryGetValue(c.ToArgb(), out index))
+                        {
+                            int best = int.MaxValue;
+                            for (int i = 0; i < palette.Entries.Length; i++)
+                            {
+                                Color e = palette.Entries[i];
+                                int d = (e.R - c.R) * (e.R - c.R) + (e.G - c.G) * (e.G - c.G) + (e.B - c.B) * (e.B - c.B);
+                                if (d < best)
+                                {
+                                    best = d;
+                                    index = (byte)i;
+                                }
+                            }
+                            indexOf[c.ToArgb()] = index;
+                        }
+                        dst[y * dstData.Stride + x] = index;
+                    }
+                }
+                Marshal.Copy(dst, 0, dstData.Scan0, dst.Length);
                 result.UnlockBits(dstData);
                 resized.UnlockBits(srcData);
                 resized.Dispose();

@@ -71,6 +71,10 @@ namespace mapEditor
             C.idx = 0;
             C.idxRec = new Rectangle(0,0,1,1);
             C.mapDataList = new System.Collections.Generic.List<Layer>();
+            // A new map has no file yet, as at the start.
+            C.mapDataPath = "未";
+            C.mapName = "無題";
+            form.changeTitle(C.mapName);
             // a holds at least four values, passed straight to changeGrid.
             form.changeGrid(a[0], a[1], a[2], a[3]);
             formL.AddLayer();

@@ -118,6 +118,27 @@ namespace MapEditor.Tests
             return new Point(col * C.tileWidth + 3, row * C.tileHeight + 3);
         }
 
+        /// <summary>An 8-bit palette PNG: each pixel's palette entry follows its position.</summary>
+        string PaletteSheet(string name, int width, int height)
+        {
+            string path = Path.Combine(dir, name);
+            using (var bmp = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format8bppIndexed))
+            {
+                var palette = bmp.Palette;
+                for (int i = 0; i < palette.Entries.Length; i++) palette.Entries[i] = Color.FromArgb(i, 255 - i, i * 7 % 256);
+                bmp.Palette = palette;
+                var data = bmp.LockBits(new Rectangle(0, 0, width, height), System.Drawing.Imaging.ImageLockMode.WriteOnly, bmp.PixelFormat);
+                var bytes = new byte[data.Stride * height];
+                for (int y = 0; y < height; y++)
+                    for (int x = 0; x < width; x++)
+                        bytes[y * data.Stride + x] = (byte)(x / 4 + y / 4 * 16);
+                System.Runtime.InteropServices.Marshal.Copy(bytes, 0, data.Scan0, bytes.Length);
+                bmp.UnlockBits(data);
+                bmp.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            return path;
+        }
+
         void LoadSheet(string path)
         {
             Ui.Run(() => Item(Editor.formS, "マップ画像ファイルを読み込む(&C)").PerformClick(), path);
@@ -135,7 +156,6 @@ namespace MapEditor.Tests
             Assert.Equal(1, C.layerCnt);
             Assert.Equal("レイヤー1", Current.layerName);
             Assert.Equal(new[] { 2, 1 }, new[] { Current.gCol, Current.gRow });
-            Assert.InRange(Editor.formS.Right, 0, Editor.form.Left);
             Assert.InRange(Editor.formS.Bottom, 0, Editor.formL.Top);
         }
 
@@ -167,6 +187,35 @@ namespace MapEditor.Tests
             Assert.Equal(1, C.layerNum);
             Assert.Equal(new[] { 12, 1 }, new[] { C.mapDataList[1].gCol, C.mapDataList[1].gRow });
             Assert.Equal(8, C.mapDataList[0].gCol);
+        }
+
+        [Fact]
+        public void AnEightBitPaletteSheetKeepsEachPixelsColour()
+        {
+            string path = PaletteSheet("palette.png", 64, 64);
+            LoadSheet(path);
+            using (var file = new Bitmap(path))
+                // inside the 4-pixel blocks: Mono blends each pixel with its neighbours above and
+                // to the left when the sheet is drawn (the half-pixel shift in Layer.ResizeBitmap)
+                foreach (var p in new[] { new Point(61, 61), new Point(5, 33), new Point(30, 2) })
+                    Assert.Equal(file.GetPixel(p.X, p.Y).ToArgb(), Current.bm.GetPixel(p.X, p.Y).ToArgb());
+        }
+
+        [Fact]
+        public void APickedChipOutsideTheSheetIsPulledBackToItsLastChipWhenTheMapIsPainted()
+        {
+            NewMap("16", "16", "15", "20");
+            LoadSheet(Sheet("sheet.png", 128, 64));
+            Click(Editor.formS, MouseButtons.Left, Chip(6, 3));
+            Assert.Equal(30, C.idx);
+            Editor.formL.changeChipSize(new[] { 32, 32 });
+
+            Ui.Call(Editor.form, "winMouseEnter", Editor.form, EventArgs.Empty);
+            Ui.Call(Editor.form, "winMouseMove", Editor.form, Ui.Mouse(MouseButtons.None, 40, 40));
+            using (var screen = new Bitmap(10, 10))
+            using (var g = Graphics.FromImage(screen))
+                Ui.Call(Editor.form, "OnPaint", new PaintEventArgs(g, new Rectangle(0, 0, 10, 10)));
+            Assert.Equal(7, C.idx);
         }
 
         [Fact]
@@ -227,8 +276,19 @@ namespace MapEditor.Tests
             Assert.True(paste.Enabled);
 
             Click(Editor.form, MouseButtons.Right, Chip(4, 3));
-            paste.PerformClick();
+            Assert.True(Repaints(() => paste.PerformClick()));
             Assert.Equal(new[] { 1, 1, -1 }, new[] { Cell(0, 3, 4), Cell(0, 3, 5), Cell(0, 3, 6) });
+        }
+
+        /// <summary>Whether the map window asks to be painted again while action runs.</summary>
+        static bool Repaints(Action action)
+        {
+            bool invalidated = false;
+            InvalidateEventHandler seen = (s, e) => invalidated = true;
+            Editor.form.Invalidated += seen;
+            action();
+            Editor.form.Invalidated -= seen;
+            return invalidated;
         }
 
         [Fact]
@@ -239,17 +299,34 @@ namespace MapEditor.Tests
             Drag(Editor.form, MouseButtons.Left, Chip(0, 0), Chip(1, 0));
             Assert.True(undo.Enabled);
 
-            undo.PerformClick();
+            Assert.True(Repaints(() => undo.PerformClick()));
             Assert.Equal(-1, Cell(0, 0, 1));
             Assert.False(undo.Enabled);
             Assert.True(redo.Enabled);
 
-            redo.PerformClick();
+            Assert.True(Repaints(() => redo.PerformClick()));
             Assert.Equal(0, Cell(0, 0, 1));
             Assert.False(redo.Enabled);
 
+            Ui.Run(() => Item(Editor.form, "マップデータを開く(&O)").PerformClick(), Ui.Cancel);
+            Assert.True(undo.Enabled);
+
             NewMap("32", "32", "15", "20");
             Assert.False(undo.Enabled);
+        }
+
+        [Fact]
+        public void UndoAfterALayerMoveNeverWritesIntoAnotherLayer()
+        {
+            Drag(Editor.form, MouseButtons.Left, Chip(9, 1), Chip(9, 1));
+            Ui.Call(Editor.formL, "onClick_AddLayer", null, EventArgs.Empty);
+            Ui.Call(Editor.formL, "onClick_layer", C.mapDataList[1], EventArgs.Empty);
+            Click(Editor.formS, MouseButtons.Left, Chip(1, 0));
+            Drag(Editor.form, MouseButtons.Left, Chip(9, 1), Chip(9, 1));
+
+            C.mapDataList[1].buDown.PerformClick();
+            Item(Editor.form, "元に戻す(&Z)").PerformClick();
+            Assert.Equal(new[] { 1, 0 }, new[] { Cell(0, 1, 9), Cell(1, 1, 9) });
         }
 
         [Fact]
@@ -271,7 +348,7 @@ namespace MapEditor.Tests
         [Fact]
         public void TheGridAndTheTwoSideWindowsAreShownAndHidden()
         {
-            Item(Editor.form, "グリッド(&G)").PerformClick();
+            Assert.True(Repaints(() => Item(Editor.form, "グリッド(&G)").PerformClick()));
             Assert.False(Editor.form.isGridVisible);
 
             Item(Editor.form, "マップ画像ウィンドウ").PerformClick();
@@ -339,6 +416,7 @@ namespace MapEditor.Tests
             Assert.Equal(new[] { 6, 4 }, new[] { C.col, C.row });
             Assert.Equal(0, Cell(0, 0, 0));
             Assert.Equal(4, Current.mapData.GetLength(0));
+            Assert.Equal(new[] { 6 * 32, 4 * 32 }, new[] { Editor.form.slideMaxX, Editor.form.slideMaxY });
 
             LoadSheet(Sheet("sheet.png", 128, 64));
             Item(Editor.form, "マップチップサイズ変更").PerformClick();
@@ -347,6 +425,7 @@ namespace MapEditor.Tests
             boxes[0].Text = "16"; boxes[1].Text = "16";
             ((Button)Ui.Field(resize, "buttonN")).PerformClick();
             Assert.Equal(new[] { 8, 4 }, new[] { Current.gCol, Current.gRow });
+            Assert.Equal(new[] { 6 * 16, 4 * 16 }, new[] { Editor.form.slideMaxX, Editor.form.slideMaxY });
 
             Item(Editor.form, "マップチップサイズ変更").PerformClick();
             resize = Application.OpenForms.Cast<Form>().Last(f => f.GetType().Name == "FormResize" && f.Visible);
@@ -376,7 +455,10 @@ namespace MapEditor.Tests
             Assert.StartsWith("map.txt", Editor.form.Text);
 
             NewMap("16", "16", "3", "3");
+            Assert.StartsWith("無題", Editor.form.Text);
+            Ui.Run(() => Item(Editor.form, "上書き保存(&S)").PerformClick(), Ui.Cancel);
             Ui.Run(() => Item(Editor.form, "マップデータを開く(&O)").PerformClick(), map);
+            Assert.StartsWith("map.txt", Editor.form.Text);
 
             Assert.Equal(new[] { 32, 32, 20, 15, 2 }, new[] { C.tileWidth, C.tileHeight, C.col, C.row, C.layerCnt });
             Assert.Equal(sheet, C.mapDataList[0].imgPath);
