@@ -68,7 +68,7 @@ namespace MapEditor.Windows
 
         /// <summary>
         /// Keys maps three-character codes to image paths read from coding.cod. It is filled in
-        /// Window_Loaded and used when a map file is opened.
+        /// Window_Loaded and when the codes are refreshed, and used when a map file is opened.
         /// </summary>
         public List<CodeKey> Keys;
         
@@ -350,9 +350,9 @@ namespace MapEditor.Windows
             Image img = new Image()
             {
                 Source = texture,
-                Width = miniMapCellHeight,
-                Height = miniMapCellWidth,
-                Uid = "m" + CellIndexes.X.ToString() + ";" + CellIndexes.Y.ToString()
+                Width = miniMapCellWidth,
+                Height = miniMapCellHeight,
+                Uid = "i" + CellIndexes.X.ToString() + ";" + CellIndexes.Y.ToString()
             };
             Canvas.SetLeft(img, (double)CellIndexes.X * miniMapCellWidth);
             Canvas.SetTop(img, (double)CellIndexes.Y * miniMapCellHeight);
@@ -397,13 +397,14 @@ namespace MapEditor.Windows
                 canvasMiniMap.Children.Add(mmImg);
 
                 cell.Background = activeTexture;
-                // Canvas children draw in insertion order. The item is removed and re-added after
-                // the new background so it stays on top.
+                // Canvas children draw in insertion order. The item is removed and re-added on
+                // both canvases after the new background so it stays on top.
                 if (cell.Item != null)
                 {
                     var tmp = cell.Item;
                     RemoveItemTexture(pos);
                     DrowItemTexture(tmp, pos);
+                    DrowOnMiniMap(tmp, pos);
                 }
         }
             else
@@ -634,13 +635,9 @@ namespace MapEditor.Windows
             MessageBoxResult result = MessageBox.Show("Бажаєте зберегти карту?", "Збереження", MessageBoxButton.YesNo, MessageBoxImage.Question);
             if (result == MessageBoxResult.Yes)
                 SaveBtn_Click(this, null);
-            else if (result == MessageBoxResult.No)
-            {
-                // DialogResult is set only on "No". On "Yes" the save dialog runs and the window
-                // stays open.
-                this.DialogResult = true;
-                this.Close();
-            }
+            // Both answers close the editor, back to the menu; "Yes" saves the map first.
+            this.DialogResult = true;
+            this.Close();
         }
         private void MapViewer_ScrollChanged(object sender, ScrollChangedEventArgs e)
         {
@@ -708,8 +705,9 @@ namespace MapEditor.Windows
             }
             File.AppendAllLines("coding.cod", writtenTexture);
 
-            // Updating Textures
+            // Updating Textures and the codes that opening a map reads
             InitializeTextures();
+            GetKeys();
             MessageBox.Show("Нові текстури успішно додані й готові до використання!");
         }
 

@@ -130,6 +130,7 @@ namespace MapEditor.Windows
             currentPlayer = 1;
             InitializeUnits();
             InitializeTerCells();
+            UpdateCounters();
         }
 
         /// <summary>
@@ -723,30 +724,24 @@ namespace MapEditor.Windows
             players[currentPlayer - 1].GoldStorage = playerGoldStorage;
             players[currentPlayer - 1].GoldPerStep = playerGoldPerStep;
 
-            int lostCount = 0;
-            // Moves past lost players in a circle, with seats numbered from 1. When all but one
-            // seat have been skipped, the last faction is declared the winner and the window
+            // Moves to the next seat that has not lost, in a circle, with seats numbered from 1.
+            // When only one such seat is left, its faction is declared the winner and the window
             // closes.
-            while (players[currentPlayer - 1].IsLost)
+            do
             {
                 ++currentPlayer;
                 if (currentPlayer > CountOfFactions) currentPlayer = 1;
-                ++lostCount;
-                string factionName = GetDisplayFactionName(players[currentPlayer - 1].Fraction);
-                if (lostCount == CountOfFactions - 1)
-                {
-                    MessageBox.Show(string.Format("Фракція {0} перемогла", factionName), "Перемога",
-                        MessageBoxButton.OK,
-                        MessageBoxImage.Information);
-                    DialogResult = true;
-                    this.Close();
-                }
             }
-
-            // If no lost seat was skipped, the turn simply advances one seat. If some were
-            // skipped, currentPlayer already points to the next live seat.
-            if (lostCount == 0) ++currentPlayer;
-            if (currentPlayer > CountOfFactions) currentPlayer = 1;
+            while (players[currentPlayer - 1].IsLost);
+            if (players.Count(p => !p.IsLost) == 1)
+            {
+                string factionName = GetDisplayFactionName(players[currentPlayer - 1].Fraction);
+                MessageBox.Show(string.Format("Фракція {0} перемогла", factionName), "Перемога",
+                    MessageBoxButton.OK,
+                    MessageBoxImage.Information);
+                DialogResult = true;
+                this.Close();
+            }
 
             playerGoldStorage = players[currentPlayer - 1].GoldStorage;
             playerGoldPerStep = players[currentPlayer - 1].GoldPerStep;
@@ -1475,6 +1470,7 @@ namespace MapEditor.Windows
                             int selectedW = (int)selectedUnitIndexes.X;
 
                             GameMapCell selectedCell = map[selectedH, selectedW];
+                            bool wasNotOurLand = cell.TerritoryStatus != ActiveFaction;
                             // Each tier can enter empty cells. Higher tiers can also take enemy
                             // cells holding weaker pieces: T2 takes T1 and farms, T3 also takes T2
                             // and towers, and T4 takes any unit or building.
@@ -1616,9 +1612,9 @@ namespace MapEditor.Windows
                                 cell.BuildStatus = Building.CantPlace;
                             }
 
-                            // The mover gains 1 income for the move, matching the 1 taken from the
-                            // cell's previous owner.
-                            ++playerGoldPerStep;
+                            // The mover gains 1 income only when its unit moved onto a cell that
+                            // was not its land, matching the 1 taken from the cell's previous owner.
+                            if (wasNotOurLand && cell.TerritoryStatus == ActiveFaction) ++playerGoldPerStep;
 
                             isUnitSelected = false;
                         }
@@ -1730,6 +1726,8 @@ namespace MapEditor.Windows
             // income loses.
             playerGoldStorage += playerGoldPerStep;
             isUnitSelected = false;
+            // A pending purchase is not passed on to the next player.
+            activePurchaseType = CellStatus.Empty;
             // Every moved unit on the map becomes ready again, for all factions, before the turn
             // passes.
             foreach (var cell in map)

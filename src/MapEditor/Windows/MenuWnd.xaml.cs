@@ -49,9 +49,10 @@ namespace MapEditor.Windows
             {
                 EditorWnd editorWnd = new EditorWnd(selectSizeWnd.MapWidth, selectSizeWnd.MapHeight);
                 this.Hide();
-                // The menu is shown again only when the editor returns true. If it returns false,
-                // the hidden menu stays hidden.
-                if (editorWnd.ShowDialog() == true) this.Show();
+                // The menu is shown again however the editor was closed, unless the application
+                // is shutting down.
+                editorWnd.ShowDialog();
+                if (!Dispatcher.HasShutdownStarted) this.Show();
 
             }
         }
@@ -69,7 +70,8 @@ namespace MapEditor.Windows
                 // for both sides.
                 GameWnd gameWnd = new GameWnd(mapSize, mapSize , playerFaction , factionsCount , mobSpawnSpeed, this);
                 this.Hide();
-                if (gameWnd.ShowDialog() == true) this.Show();
+                gameWnd.ShowDialog();
+                if (!Dispatcher.HasShutdownStarted) this.Show();
             }
                 
         }
