@@ -440,17 +440,14 @@ namespace mapEditor
 		}
 
 		void openMapDataFile(String fn){
-			// newCreate, run by setMapData, marks the map unsaved, so the path is set afterwards.
+			// newCreate, run by setMapData, marks the map unsaved and clears the history, since
+			// earlier actions refer to the replaced map's data; the path is set afterwards.
 			C.setMapData(fn, "utf-8");
 
 			C.mapDataPath = fn;
 
 			C.mapName = Path.GetFileName(C.mapDataPath);
 			changeTitle(C.mapName);
-
-			// The history is cleared after opening because earlier actions refer to the replaced
-			// map's data.
-			undoRedoManager.deleteHistory();
 		}
 		
 		public void changeTitle(String str){

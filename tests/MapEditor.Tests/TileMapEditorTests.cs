@@ -314,7 +314,7 @@ namespace MapEditor.Tests
             PlaceObjects();
             Menu("openMapMenu_Click", Ui.Cancel);
 
-            Assert.Equal(100, ((ArrayList)Ui.Field(form.tileMapManager, "tileArray")).Count);
+            Assert.Equal(100, Count(form.tileMapManager, "tileArray"));
             Assert.Equal(1, Count(form.modelManager, "m_modelArray"));
             Assert.Equal(1, Count(form.redSpawnPointManager, "m_spawnPointArray"));
             Assert.Equal(3, PathNodes().Count);
