@@ -154,9 +154,10 @@ namespace MapEditor
 		public void DisplayModels(PictureBox picBox)
 		{
 			Image tmpMapTile = new Bitmap(picBox.Image, picBox.Width, picBox.Height);
+			Image sprite = m_msManager.m_modelImageList.Images[0];
 
-			int	spriteWidth = m_msManager.m_modelImageList.Images[0].Width;
-			int spriteHeight= m_msManager.m_modelImageList.Images[0].Height;
+			int	spriteWidth = sprite.Width;
+			int spriteHeight= sprite.Height;
 			int	wndWidth = tmpMapTile.Width;
 			int wndHeight = tmpMapTile.Height;
 			Graphics mapDraw = Graphics.FromImage(tmpMapTile);
@@ -173,7 +174,7 @@ namespace MapEditor
 					((Model)m_modelArray[i]).m_posX> startX && ((Model)m_modelArray[i]).m_posX < endX)
 				{
 					mapDraw.DrawImage(
-						m_msManager.m_modelImageList.Images[0],
+						sprite,
 						(((Model)m_modelArray[i]).m_posX)-startX-spriteWidth/2,
 						(((Model)m_modelArray[i]).m_posY)-startY-spriteHeight/2
 						);
@@ -194,6 +195,7 @@ namespace MapEditor
 					pointY = ((((Model)m_modelArray[i]).m_posY)-startY)+spriteHeight/2;
 
 					mapDraw.DrawString(name, arialFont, Brushes.WhiteSmoke, pointX, pointY);
+					arialFont.Dispose();
 
 					if (m_selectedArray.IndexOf(i) != -1)
 					{
@@ -207,8 +209,11 @@ namespace MapEditor
 
 			// The old image is disposed before it is replaced. A clone is assigned, so the picture
 			// box does not share tmpMapTile.
+			mapDraw.Dispose();
+			sprite.Dispose();
 			picBox.Image.Dispose();
 			picBox.Image = (Bitmap)tmpMapTile.Clone();
+			tmpMapTile.Dispose();
 		}
 
 		/// <summary>

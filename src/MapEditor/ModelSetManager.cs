@@ -166,9 +166,6 @@ namespace MapEditor
 				Stream		myStream;
 				if ((myStream = openFileDlg.OpenFile()) != null)
 				{					
-					// clear current listbox
-					ClearModelSet();
-
 					StreamReader	strReader = new StreamReader(myStream);
 
 					// ignore first line
@@ -178,11 +175,14 @@ namespace MapEditor
 					String		tmpChar = "";
 										
 					// read in Model Set identifier					
-					while (strReader.Peek() != ',')
+					while (strReader.Peek() != ',' && strReader.Peek() != -1)
 						tmpChar += Convert.ToChar(strReader.Read());
 				
 					if (tmpChar != "MSET")
+					{
+						strReader.Close();
 						return (false);
+					}
 
 					// skip ,
 					strReader.Read();
@@ -198,16 +198,20 @@ namespace MapEditor
 					}
 					catch
 					{
+						strReader.Close();
 						throw(new Exception("Error reading second field of Model Set"));
 					}
+
+					// clear current listbox
+					ClearModelSet();
 					
-					for (int i = 0; i < numModels; ++i)
+					for (int i = 0; i < numModels && strReader.Peek() != -1; ++i)
 					{
 						// we dont care about the image names in the first editor but theyll be important for loading another file.
 						tmpChar = "";
 										
 						// read in model name
-						while (strReader.Peek() != ',')
+						while (strReader.Peek() != ',' && strReader.Peek() != -1)
 							tmpChar += Convert.ToChar(strReader.Read());
 
 						try

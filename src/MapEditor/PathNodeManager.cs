@@ -333,13 +333,18 @@ namespace MapEditor
             Pen pen          = new Pen(linGrBrush, 3);
 
             g.DrawLine(pen, fromPos, toPos);
+            pen.Dispose();
+            linGrBrush.Dispose();
           }
         }
       }
 
+      printFont.Dispose();
+      g.Dispose();
       // The old image is disposed before being replaced.
       picBox.Image.Dispose();
       picBox.Image = (Bitmap)mapBmp.Clone();
+      mapBmp.Dispose();
     }
 
 	/////////////////////////////////////////////

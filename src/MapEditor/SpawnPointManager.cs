@@ -182,6 +182,7 @@ namespace MapEditor
 					float textPosY = (float)((SpawnPoint)m_spawnPointArray[i]).m_posY - minY + point_height / 2;
 
 					g.DrawString(tmpName, drawFont, Brushes.WhiteSmoke, textPosX, textPosY);
+					drawFont.Dispose();
 
 					int selectedIdx = m_selectedPoints.IndexOf(i);
 					if (selectedIdx != -1)
@@ -192,8 +193,10 @@ namespace MapEditor
 				}
 			}
 
+			g.Dispose();
 			picBox.Image.Dispose();
 			picBox.Image = (Image)((Bitmap)mapImage).Clone();
+			mapImage.Dispose();
 		}
 
 		public int SaveSpawnPointsFrame(ref BinaryWriter binWriter, ref int curOffset)

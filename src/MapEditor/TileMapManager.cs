@@ -102,6 +102,7 @@ namespace MapEditor
 				mx = 0;
 				my += tsManager.tileImageList.ImageSize.Height;
 			}
+			gr.Dispose();
 			// The picture box gets a copy, so mapImage stays usable after the next frame replaces
 			// the box's image.
 			picBox.Image.Dispose();
@@ -150,6 +151,9 @@ namespace MapEditor
 				begY = endY;
 				endY = temp1;
 			}
+			// A drag that leaves the view to the left or top starts at its edge.
+			if(begX < 0) begX = 0;
+			if(begY < 0) begY = 0;
 
 			// Counts tile boundaries crossed rather than dividing the width, so a drag from x=30
 			// to x=40 with 32-pixel tiles covers two columns.
@@ -255,6 +259,8 @@ namespace MapEditor
 			rectPen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
 			Graphics gr = Graphics.FromImage(rectImage);
 			gr.DrawRectangle(rectPen,selRect);
+			gr.Dispose();
+			rectPen.Dispose();
 			selRect.X = selRect.Y = selRect.Width = selRect.Height = 0;
 			picBox.Image.Dispose();
 			picBox.Image = (Image)((Bitmap)rectImage).Clone();

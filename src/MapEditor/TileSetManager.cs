@@ -132,22 +132,23 @@ namespace MapEditor
 				Stream fStream;
 				if((fStream = openFileDlg.OpenFile()) != null)
 				{
-					ClearTileSet();
 					StreamReader fReader = new StreamReader(fStream);
 					string s = "";
-					// Reads until the first comma; a file without one never ends this loop,
-					// because Peek returns -1 at end of file.
-					while(fReader.Peek() != ',')
+					// Reads until the first comma, or to the end of a file without one.
+					while(fReader.Peek() != ',' && fReader.Peek() != -1)
 					{
 						s += Convert.ToChar(fReader.Read());
 					}
 					if(s != "TSET")
+					{
+						fReader.Close();
 						return false;
+					}
 					fReader.Read();
 					int numBMPs = 0;
 					s = "";
 					int pek = fReader.Peek();
-					while(pek != ',' && pek != '\r')
+					while(pek != ',' && pek != '\r' && pek != -1)
 					{
 						s += Convert.ToChar(fReader.Read());
 						pek = fReader.Peek();
@@ -158,14 +159,16 @@ namespace MapEditor
 					}
 					catch
 					{
+						fReader.Close();
 						throw new Exception("Error reading second field of Tile Set");
 					}
+					ClearTileSet();
 					fReader.ReadLine();
 					string bmpLoadPath = Path.GetDirectoryName(openFileDlg.FileName);
 					for(int i=0; i<numBMPs; i++)
 					{
 						s = "";
-						while(fReader.Peek() !=',')
+						while(fReader.Peek() !=',' && fReader.Peek() != -1)
 						{
 							s += Convert.ToChar(fReader.Read());
 						}											
@@ -176,6 +179,7 @@ namespace MapEditor
 						}
 						catch
 						{
+							fReader.Close();
 							throw ;
 						}
 						

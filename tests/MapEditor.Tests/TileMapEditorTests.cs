@@ -151,6 +151,10 @@ namespace MapEditor.Tests
             Assert.Equal(new[] { "grass.bmp", "water.bmp" }, form.tileSetManager.m_tileNames.Cast<string>());
             Assert.Equal(new[] { 0f, 0.5f }, form.tileSetManager.frictionValuesArray.Cast<float>());
             Assert.Equal(Color.Blue.ToArgb(), ((Bitmap)form.tileSetManager.GetTileBmp(1)).GetPixel(5, 5).ToArgb());
+
+            // a file that is no tile set is refused and keeps the tiles
+            Menu("openTileListMenu_Click", File("notes.tst"));
+            Assert.Equal(2, form.tileSetManager.tileImageList.Images.Count);
         }
 
         [Fact]
@@ -193,6 +197,11 @@ namespace MapEditor.Tests
             Ui.Call(form, "mapPicBox_MouseUp", form.mapPicBox, Ui.Mouse(MouseButtons.Right, 100, 100));
 
             var selected = Enumerable.Range(0, 12).Where(i => TileAt(i).bSelected);
+            Assert.Equal(new[] { 0, 1, 4, 5 }, selected);
+
+            // a drag that leaves the view to the left and top selects up to its edge
+            Ui.Call(form, "mapPicBox_MouseDown", form.mapPicBox, Ui.Mouse(MouseButtons.Right, 100, 100));
+            Ui.Call(form, "mapPicBox_MouseUp", form.mapPicBox, Ui.Mouse(MouseButtons.Right, -70, -70));
             Assert.Equal(new[] { 0, 1, 4, 5 }, selected);
 
             Key(Keys.Control | Keys.A);
