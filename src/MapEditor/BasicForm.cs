@@ -148,6 +148,8 @@ public class BasicForm : Form
 		setScrollMax();
 		// vScreen holds unscaled pixels and is stretched by mag when painted. For example, a
 		// 400x300 client at mag 2 gives a 200x150 buffer.
+		if (vScreen != null) vScreen.Dispose();
+		if (vScreen2 != null) vScreen2.Dispose();
 		vScreen = new Bitmap((int)(winWidth / mag), (int)(winHeight / mag));
 		vScreen2 = new Bitmap(winWidth, winHeight);
         repaint();
@@ -159,6 +161,7 @@ public class BasicForm : Form
         mag = b;        
 		setScrollMax();
 		//仮想スクリーンvScreenを倍率で割った値をセット
+		vScreen.Dispose();
 		vScreen = new Bitmap((int)(winWidth / mag), (int)(winHeight / mag));
     }
 

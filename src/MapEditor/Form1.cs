@@ -237,11 +237,10 @@ namespace mapEditor
         private void OnClick_openMap(object sender, EventArgs e)//---マップファイルを開くメニューコマンド
         {
             //ダイアログを表示する
-            C.OpenFile(C.OpenMapDataFile,
-                "txtファイル(*.txt)|*.txt|すべてのファイル(*.*)|(*.*)",
-                "読み込むマップデータファイルを選択してください");
             // A newly opened map starts with empty undo and redo history.
-            formM.DeleteHistory();
+            C.OpenFile(fn => { C.OpenMapDataFile(fn); formM.DeleteHistory(); },
+                "txtファイル(*.txt)|*.txt|すべてのファイル(*.*)|*.*",
+                "読み込むマップデータファイルを選択してください");
         }
         public void OnClick_write(object sender, EventArgs e)//---上書き保存メニューコマンド
         {

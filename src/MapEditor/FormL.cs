@@ -126,6 +126,7 @@ namespace mapEditor
             0,
             (winWidth) * mag,
             (winHeight) * mag);
+            g.Dispose();
         }
 
         private void onClick_Og(object sender, EventArgs e)
@@ -278,7 +279,7 @@ namespace mapEditor
 
             for (int i = 0; i < C.layerCnt; i++)
             {
-                C.mapDataList[i].Location = new Point(0, PANEL_HEIGHT * (C.layerCnt - i - 1));
+                C.mapDataList[i].Location = new Point(0, -slideY + PANEL_HEIGHT * (C.layerCnt - i - 1));
             }
 
             // After deletion, layer 0 becomes selected and the tileset window is reloaded for it.

@@ -296,6 +296,8 @@ namespace mapEditor
 			}
 			e.Graphics.DrawImage(vScreen, 0, 0, vScreen.Width*mag, vScreen.Height*mag);
 			e.Graphics.DrawImage(vScreen2, 0, 0, winWidth, winHeight);
+			g1.Dispose();
+			g2.Dispose();
 		}
 
 		void drawGrid(Graphics g, int sx, int sy, Pen sPn){
@@ -328,6 +330,7 @@ namespace mapEditor
 							// multi-tile block under the cursor.
 							Bitmap bitmap2 = bitmap1.Clone(new Rectangle(C.tileWidth*idxPos.X, C.tileHeight*idxPos.Y, C.tileWidth*C.idxRec.Width, C.tileHeight*C.idxRec.Height), bitmap1.PixelFormat);
 							g.DrawImage(bitmap2, new Rectangle(pX, pY, wi, he), 0, 0, wi, he, GraphicsUnit.Pixel, ia);
+							bitmap2.Dispose();
 						}
 					}else{
 						// An index beyond the tileset is pulled back to the last tile during
@@ -436,7 +439,7 @@ namespace mapEditor
 		
 		void onClick_Om(object sender, EventArgs e){//開く
 			func fn = new func(openMapDataFile);
-			C.openFile(fn, "txtファイル(*.txt)|*.txt|すべてのファイル(*.*)|(*.*)", "読み込むマップデータファイルを選択してください");
+			C.openFile(fn, "txtファイル(*.txt)|*.txt|すべてのファイル(*.*)|*.*", "読み込むマップデータファイルを選択してください");
 		}
 
 		void openMapDataFile(String fn){

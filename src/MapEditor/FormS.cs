@@ -128,6 +128,7 @@ namespace mapEditor
             {
                 rectSrc = new RectangleF(0, 0, 1, 1);
             }
+            if (displayImg != null) displayImg.Dispose();
             displayImg = C.mapDataList[C.layerNum].bm.Clone(rectSrc, C.mapDataList[C.layerNum].bm.PixelFormat);
         }
 	
@@ -187,6 +188,8 @@ namespace mapEditor
             vScreen.Height * mag);
 
             e.Graphics.DrawImage(vScreen2, 0, 0, winWidth, winHeight);
+            g.Dispose();
+            g2.Dispose();
         }
 
         protected override void winClick(object sender, MouseEventArgs e)

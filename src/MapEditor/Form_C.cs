@@ -190,9 +190,10 @@ namespace mapEditor
             {
                 C.mapDataList[i].changeOrder(i);
             }
+            this.InitScrollBar(7, PANEL_HEIGHT * C.layerCnt);
             for (int i = 0; i < C.layerCnt; i++)
             {
-                C.mapDataList[i].Location = new Point(0, PANEL_HEIGHT * (C.layerCnt - i - 1));
+                C.mapDataList[i].Location = new Point(0, -slideY + PANEL_HEIGHT * (C.layerCnt - i - 1));
             }
             SetlayerFocus(0);
             Form1.formS.panelS.init_A();
@@ -375,11 +376,16 @@ namespace mapEditor
                 // When scrolled past the end, a 1x1 crop keeps Clone valid, since Clone cannot
                 // take an empty rectangle.
                 rectSrc = new RectangleF(0, 0, 1, 1);
+                w = h = 1;
             }
+            if (displayImg != null) displayImg.Dispose();
             displayImg = C.mapDataList[C.layerNum].bm.Clone(rectSrc, C.mapDataList[C.layerNum].bm.PixelFormat);
             w = (int)(w * mag);
             h = (int)(h * mag);
-            displayImg = new Bitmap(C.ResizeBitmap(displayImg, w, h, InterpolationMode.NearestNeighbor));
+            Bitmap resized = C.ResizeBitmap(displayImg, w, h, InterpolationMode.NearestNeighbor);
+            displayImg.Dispose();
+            displayImg = new Bitmap(resized);
+            resized.Dispose();
         }
 
         protected override void OnSizeChanged(EventArgs e)
@@ -411,6 +417,7 @@ namespace mapEditor
 
             drawCursor(g, this.getCursorRect(stPos, enPos, l_col, l_row), 0);
             e.Graphics.DrawImage(vScreen2, 0, 0, winWidth, winHeight);
+            g.Dispose();
         }
 
         protected override void winClick(object sender, MouseEventArgs e){}

@@ -394,7 +394,7 @@ namespace mapEditor {
         {
             func cImg = changeImg;
             C.openFile(cImg, 
-                        "画像ファイル(*.bmp;*.gif;*.png)|*.bmp;*.gif;*.png|すべてのファイル(*.*)|(*.*)", 
+                        "画像ファイル(*.bmp;*.gif;*.png)|*.bmp;*.gif;*.png|すべてのファイル(*.*)|*.*", 
                         "読み込む画像ファイルを選択してください");
         }
 
@@ -413,9 +413,9 @@ namespace mapEditor {
             try
             {
                 PixelFormat format = original.PixelFormat;
-                if (original.PixelFormat == PixelFormat.Format8bppIndexed)
+                if ((original.PixelFormat & PixelFormat.Indexed) != 0)
                 {
-                    // Graphics.FromImage cannot draw onto an indexed bitmap, so 8bpp sources are
+                    // Graphics.FromImage cannot draw onto an indexed bitmap, so indexed sources are
                     // first drawn into a 24bpp image.
                     format = PixelFormat.Format24bppRgb;
                 }
@@ -440,10 +440,12 @@ namespace mapEditor {
             {
                 result = new Bitmap(resized.Width, resized.Height, PixelFormat.Format8bppIndexed);
                 ColorPalette palette = result.Palette;
-                // Copies the source palette into the 8bpp result entry by entry.
-                for (int i = 0; i < result.Palette.Entries.Length; i++)
+                // Copies the source palette, which may hold fewer than 256 colours, into the 8bpp
+                // result entry by entry.
+                Color[] entries = original.Palette.Entries;
+                for (int i = 0; i < entries.Length; i++)
                 {
-                    palette.Entries[i] = original.Palette.Entries[i];
+                    palette.Entries[i] = entries[i];
                 }
                 result.Palette = palette;
                 BitmapData srcData = resized.LockBits(new Rectangle(0, 0, resized.Width, resized.Height), ImageLockMode.ReadWrite, resized.PixelFormat);

@@ -217,6 +217,9 @@ namespace mapEditor
             e.Graphics.DrawImage(tempVScreen, x2, y2, tempVScreen.Width, tempVScreen.Height);
             e.Graphics.DrawImage(vScreen2, 0, 0, winWidth, winHeight);
             //vScreenの画像を描画
+            tempVScreen.Dispose();
+            vsg.Dispose();
+            vsg2.Dispose();
         }
         private void DrawGrid(Graphics g, int sx, int sy, Pen sPn)
         {
@@ -236,8 +239,6 @@ namespace mapEditor
             //マップチップ画像から選択したマップチップを切り取り
             Point idxPoint = C.GetPosFromIdx(C.idx, gCol);
             Bitmap tempBm = C.mapDataList[C.layerNum].bm;
-            // The cut-out rectangle spans the whole tileset selection, so it has to fit inside bm.
-            Bitmap cursorBitmap = tempBm.Clone(new Rectangle(C.tileWidth * idxPoint.X, C.tileHeight * idxPoint.Y, C.tileWidth * C.idxRec.Width, C.tileHeight * C.idxRec.Height), tempBm.PixelFormat);
             //vscreenに切り取ったマップチップを描画
             if (mouseOver) //マウスポインタがウィンドウ内に入っている
             {
@@ -252,7 +253,12 @@ namespace mapEditor
                 if (C.idx < gCol * gRow)
                 {
                     if (!C.isKesigom)
+                    {
+                        // The cut-out rectangle spans the whole tileset selection, so it has to fit inside bm.
+                        Bitmap cursorBitmap = tempBm.Clone(new Rectangle(C.tileWidth * idxPoint.X, C.tileHeight * idxPoint.Y, C.tileWidth * C.idxRec.Width, C.tileHeight * C.idxRec.Height), tempBm.PixelFormat);
                         g.DrawImage(cursorBitmap, new Rectangle(j, k, w, h), 0, 0, w, h, GraphicsUnit.Pixel, ia);
+                        cursorBitmap.Dispose();
+                    }
                 }
                 else
                     C.idx = gCol * gRow - 1;
