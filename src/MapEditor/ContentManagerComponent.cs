@@ -76,6 +76,8 @@ namespace MapEditor
             {
                 Map map = Core.GetSharedData<Map>();
                 map.ClearData();
+                // A new map has no save location yet, so its first save asks for one.
+                RootProjectPath = String.Empty;
             }
         }
 
@@ -97,6 +99,7 @@ namespace MapEditor
                 }
                 
             }
+            fileSelector.Dispose();
         }
 
         private void Core_Save(CoreMessage message)

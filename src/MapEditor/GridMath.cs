@@ -20,11 +20,11 @@ namespace MapEditor
 
         public static int GetRangeIndex(int pos, int rangeInterval)
         {
-            // Integer division truncates toward zero, so a negative position is moved one cell
-            // further left: pos -5, interval 32 gives 0, then -1.
+            // Integer division truncates toward zero, so a negative position between two multiples
+            // is moved one cell further left: pos -5, interval 32 gives 0, then -1; -32 stays -1.
             int index = pos / rangeInterval;
 
-            if (pos < 0)
+            if (pos < 0 && pos % rangeInterval != 0)
                 index--;
 
             return index;
@@ -32,9 +32,9 @@ namespace MapEditor
 
         public static int GetRoundedRangeIndex( int pos, int rangeInterval)
         {
-            // Decimal division keeps the fraction. Math.Round defaults to rounding halves to even:
-            // 48/32 = 1.5 gives 2, but 16/32 = 0.5 gives 0.
-            int index = (int)Math.Round((decimal)pos / (decimal)rangeInterval);
+            // Decimal division keeps the fraction. Halves always round up: 16/32 = 0.5 gives 1 and
+            // 48/32 = 1.5 gives 2.
+            int index = (int)Math.Floor((decimal)pos / (decimal)rangeInterval + 0.5m);
 
             return index;
         }

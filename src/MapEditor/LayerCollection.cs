@@ -89,6 +89,7 @@ namespace MapEditor
         public bool RemoveLayer(ILayer layer)
         {
             var res = layers.Remove(layer);
+            if (res && layer == activeLayer) { ActiveLayer = null; }
             if (res) { OnLayerRemoved(layer); }
             return res;
         }

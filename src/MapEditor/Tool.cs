@@ -56,13 +56,14 @@ namespace MapEditor
 
         #region Private Methods        
         /// <summary>
-        /// Moves the active-layer subscription when the shared map is replaced, so the tool never
-        /// listens to a map that is gone.
+        /// Moves the active-layer subscription when the shared map is replaced and drops the old
+        /// map's layer, so the tool never listens to or edits a map that is gone.
         /// </summary>
         private void Map_Changed(Map oldMap, Map newMap)
         {
             if (oldMap != null) { oldMap.ActiveLayerChanged -= Map_ActiveLayerChanged; }
             if (newMap != null) { newMap.ActiveLayerChanged += Map_ActiveLayerChanged; }
+            Layer = null;
         }
 
         private void Map_ActiveLayerChanged(ILayer oldActiveLayer, ILayer newActiveLayer)
