@@ -95,6 +95,7 @@ namespace MapEditor
         {
             Dictionary<Point, Bitmap> tileImages = new Dictionary<Point, Bitmap>();
             TileSet tmpSet = new TileSet(tileWidth, tileHeight);
+            tileSet = tmpSet;
 
             Dictionary<Point, TileValue> tmpDict = new Dictionary<Point, TileValue>();
 
@@ -278,10 +279,14 @@ namespace MapEditor
 
         public void editObject(string selName, string objName, Dictionary<string, Property> propDict, ImageStates imgStates, List<ObjectInstance> objInstList)
         {
-            // objName must already be a template key, or this throws; selName is not used. The
-            // instance list is replaced as a whole, not merged.
-            objTemplates[objName].propertyDict = propDict;
-            objTemplates[objName].imgStates = imgStates;
+            // selName is the template's current key; a changed objName renames it. The instance
+            // list is replaced as a whole, not merged.
+            ObjectTemplate template = objTemplates[selName];
+            objTemplates.Remove(selName);
+            template.name = objName;
+            template.propertyDict = propDict;
+            template.imgStates = imgStates;
+            objTemplates[objName] = template;
             this.objInstList = objInstList;
         }
 
@@ -506,11 +511,10 @@ namespace MapEditor
         private byte[] getStringBuffer(string buf, int size)
         {
             // The array created here is replaced by the next line. The result is the ASCII bytes
-            // of buf padded with NULs to 20, whatever size is passed.
+            // of buf cut or padded with NULs to size, so every later field stays in place on load.
             byte[] bufferOut = new byte[size];
-            // Strings over 20 characters are not cut, so they write more than 20 bytes and shift
-            // every later field on load. Non-ASCII characters become '?'.
-            bufferOut = System.Text.Encoding.ASCII.GetBytes(buf.PadRight(20, '\0'));
+            // Non-ASCII characters become '?'.
+            bufferOut = System.Text.Encoding.ASCII.GetBytes(buf.PadRight(size, '\0').Substring(0, size));
             return bufferOut;
         }
 
@@ -875,11 +879,15 @@ namespace MapEditor
                         srcY++;
 
                     if (tileSet.tileImgs.ContainsKey(new Point(srcX, srcY)))
+                    {
                         tileSet.tileImgs[new Point(i, j)] = tileSet.tileImgs[new Point(srcX, srcY)];
+                        tileSet.averageColor[new Point(i, j)] = tileSet.averageColor[new Point(srcX, srcY)];
+                    }
                     else
                     {
-                        // averageColor is not shifted alongside tileImgs.
+                        // averageColor is shifted alongside tileImgs.
                         tileSet.tileImgs.Remove(new Point(i, j));
+                        tileSet.averageColor.Remove(new Point(i, j));
                     }
                     // Later rows must start at column 0; only the first row starts at pnt.X.
                     // Resetting startY has no effect, since j already started from it.

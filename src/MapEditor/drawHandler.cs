@@ -84,9 +84,9 @@ namespace MapEditor
         public void modifyName(string oldStateName, string newStateName) {
             // A state holding a null bitmap reads as absent here, so it is not renamed.
             Bitmap tempImg = getImg(oldStateName);
-            if (tempImg != null) {
-                // Delete comes first so renaming a state to its own name succeeds; if newStateName
-                // already names another state, Add throws after the old entry is gone, losing it.
+            // A name that another state already uses is refused, so neither state is lost.
+            if (tempImg != null && (newStateName == oldStateName || !nameExists(newStateName))) {
+                // Delete comes first so renaming a state to its own name succeeds.
                 delState(oldStateName);
                 addState(newStateName, tempImg);
             }
