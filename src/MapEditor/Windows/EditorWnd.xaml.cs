@@ -718,6 +718,8 @@ namespace MapEditor.Windows
             save.AddExtension = true;
             save.DefaultExt = "mp";
             save.Filter = "Map data | *.mp";
+            // The working directory stays the game folder, where coding.cod and Images are read.
+            save.RestoreDirectory = true;
 
             SD.DialogResult rez = save.ShowDialog();
 
@@ -740,6 +742,7 @@ namespace MapEditor.Windows
                     string path = c.Split(' ').Last();
                     codes.Add(new CellImage() { Key = key, Path = path });
                 }
+                string noCode = "Текстура {0} відсутня у файлі coding.cod!\nБудь ласка, оновіть коди текстур.";
                 for (int i = 0; i < MAPHEIGHT; i++)
                 {
                     line = string.Empty;
@@ -747,15 +750,17 @@ namespace MapEditor.Windows
                     {
                         // Each cell takes 7 characters: a 3-character background code, a
                         // 3-character item code or "000" for none, then "n". A 64-wide row is
-                        // therefore 448 characters. Codes are matched by file name only, not by
-                        // folder.
-                        string background = map[i, j].Background.UriSource.ToString().Split('/').Last();
-                        string code = codes.SingleOrDefault(u => u.Path.Split('\\').Last() == background).Key;
+                        // therefore 448 characters. Codes are matched by the texture's path under
+                        // the working directory; a texture with no code stops the save.
+                        string background = map[i, j].Background.UriSource.LocalPath;
+                        string code = codes.FirstOrDefault(u => background.EndsWith("\\" + u.Path))?.Key;
+                        if (code == null) { MessageBox.Show(string.Format(noCode, background)); return; }
                         line += code;
                         if (map[i,j].Item != null)
                         {
-                            background = map[i, j].Item.UriSource.ToString().Split('/').Last();
-                            code = codes.SingleOrDefault(u => u.Path.Split('\\').Last() == background).Key;
+                            background = map[i, j].Item.UriSource.LocalPath;
+                            code = codes.FirstOrDefault(u => background.EndsWith("\\" + u.Path))?.Key;
+                            if (code == null) { MessageBox.Show(string.Format(noCode, background)); return; }
                             line += code;
                         }
                         else
@@ -815,6 +820,7 @@ namespace MapEditor.Windows
 
             path.InitialDirectory = Directory.GetCurrentDirectory();
             path.Filter = "Map files | *.mp";
+            path.RestoreDirectory = true;
             SD.DialogResult rez = path.ShowDialog();
             if (rez == SD.DialogResult.OK)
             {

@@ -1639,6 +1639,7 @@ namespace MapEditor.Windows
                         dialog.AddExtension = true;
                         dialog.DefaultExt = "save";
                         dialog.Filter = "Game save | *.save";
+                        dialog.RestoreDirectory = true;
 
                         var dialogResult = dialog.ShowDialog();
 

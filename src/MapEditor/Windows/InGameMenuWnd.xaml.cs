@@ -78,6 +78,8 @@ namespace MapEditor.Windows
             dialog.AddExtension = true;
             dialog.DefaultExt = "save";
             dialog.Filter = "Game save | *.save";
+            // The working directory stays the game folder, where coding.cod and Images are read.
+            dialog.RestoreDirectory = true;
             DialogResult result = dialog.ShowDialog();
             if (result == System.Windows.Forms.DialogResult.OK)
             {
@@ -156,6 +158,7 @@ namespace MapEditor.Windows
             int count = 0;
             dialog.InitialDirectory = Directory.GetCurrentDirectory();
             dialog.Filter = "Save files | *.save";
+            dialog.RestoreDirectory = true;
             DialogResult result = dialog.ShowDialog();
             if (result == System.Windows.Forms.DialogResult.OK)
             {

@@ -29,7 +29,7 @@ namespace MapEditor.Windows
             {
                 MenuGrid.Background = new ImageBrush(new BitmapImage(new global::System.Uri(Directory.GetCurrentDirectory() + "\\Images\\Backgrounds\\menubg.jpg")));
             }
-            catch (FileNotFoundException notFound)
+            catch (IOException notFound)
             {
                 System.Windows.MessageBox.Show("Каталог Images пошкоджений!\nНе вдалося знайти файл menubg.jpg" +
                     "\nБудь ласка, оновіть клієнт, або запустіть GameChecker.exe", "Відсутній файл у каталозі Images",
