@@ -241,7 +241,7 @@ namespace WindowsApplication1
             // 
             // openImageDialog
             // 
-            this.openImageDialog.Filter = "画像ファイル|*.bmp;*.jpg:*.jpeg;*.png;*.tif|ビットマップファイル(*.bmp)|*.bmp|JPEGファイル(*.jpg;*.jpeg)|*.jpg;*.jpeg|PNGファイル(*.png)|*.png|すべてのファイル(*.*)|*.*";
+            this.openImageDialog.Filter = "画像ファイル|*.bmp;*.jpg;*.jpeg;*.png;*.tif|ビットマップファイル(*.bmp)|*.bmp|JPEGファイル(*.jpg;*.jpeg)|*.jpg;*.jpeg|PNGファイル(*.png)|*.png|すべてのファイル(*.*)|*.*";
             this.openImageDialog.RestoreDirectory = true;
             this.openImageDialog.Title = "地形用画像ファイルのオープン";
             // 

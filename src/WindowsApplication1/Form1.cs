@@ -495,6 +495,8 @@ namespace WindowsApplication1
 
             // ファイル名がないときは終了
             if (FileName.Text == "") return;
+            // A missing folder, like a missing file below, leaves the current stage untouched.
+            if (!Directory.Exists(Path.GetDirectoryName(FileName.Text))) return;
 
             Environment.CurrentDirectory = Path.GetDirectoryName(FileName.Text);
 
@@ -802,7 +804,8 @@ namespace WindowsApplication1
                 newBmp = new Bitmap(newBmp1.Size.Width, newBmp1.Size.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
                 Graphics ret = Graphics.FromImage(newBmp);
                 ret.ResetTransform();
-                ret.DrawImage(newBmp1,0,0);
+                // Drawn at its size in pixels, whatever resolution the file stores.
+                ret.DrawImage(newBmp1,0,0,newBmp1.Width,newBmp1.Height);
                 newBmp1.Dispose();
             }
             catch (ArgumentException)
@@ -1209,7 +1212,11 @@ namespace WindowsApplication1
         private void ExecGameButton_Click(object sender, EventArgs e)
         {
             // Yes is the default here, so the stage is normally saved before the test play.
-            if (AskSave(MessageBoxButtons.YesNoCancel,MessageBoxDefaultButton.Button1) == DialogResult.Cancel) return;
+            bool changed = isChangedState;
+            DialogResult answer = AskSave(MessageBoxButtons.YesNoCancel,MessageBoxDefaultButton.Button1);
+            if (answer == DialogResult.Cancel) return;
+            // No keeps the changes pending, since the stage stays open after the test play.
+            if (answer == DialogResult.No) { isChangedState = changed; InitFormText(); }
             if (checkTestStage())
             {
                 int hWnd = 0;

@@ -169,6 +169,14 @@ static class Driver
         Assert.Equal(path, recent.DropDownItems[0].Text);
         Ui.Run(() => recent.DropDownItems[0].PerformClick());
         AssertSavedStage(path);
+
+        // an entry whose folder is gone leaves the open stage as it is
+        string gone = Path.Combine(work, "gone");
+        Directory.CreateDirectory(gone);
+        Press("名前を付けて保存AToolStripMenuItem_Click", Path.Combine(gone, "moved.txt"));
+        Directory.Delete(gone, true);
+        Ui.Run(() => recent.DropDownItems[0].PerformClick());
+        Assert.Equal("テスト面", Box("StageName").Text);
     }
 
     static void open_dropped()
