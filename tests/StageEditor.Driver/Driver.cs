@@ -244,6 +244,23 @@ static class Driver
         var preview = F<PictureBox>("picturePreview");
         for (int i = 0; i < 100 && (preview.Image == null || preview.Image == preview.InitialImage); i++) { System.Threading.Thread.Sleep(20); Application.DoEvents(); }
         Assert.Equal(new Size(64, 32), preview.Image.Size);
+
+        // the dialog's image filter lists JPEG files
+        File.Copy(image, Path.Combine(work, "terrain.jpg"));
+        var dialog = F<OpenFileDialog>("openImageDialog");
+        string[] listed = null;
+        int ticks = 0;
+        var look = new Timer { Interval = 100 };
+        look.Tick += (s, e) =>
+        {
+            listed = ((ListView)Ui.Field(dialog, "mwfFileView")).Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+            if (listed.Length == 0 && ++ticks < 50) return;
+            look.Stop();
+            ((Button)Ui.Field(dialog, "cancelButton")).PerformClick();
+        };
+        look.Start();
+        Press("OpenImageButton_Click");
+        Assert.Contains("terrain.jpg", listed);
     }
 
     static void edit_in_form2()
