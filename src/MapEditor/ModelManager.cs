@@ -207,13 +207,11 @@ namespace MapEditor
 				}
 			}
 
-			// The old image is disposed before it is replaced. A clone is assigned, so the picture
-			// box does not share tmpMapTile.
 			mapDraw.Dispose();
 			sprite.Dispose();
+			// The old image is disposed before tmpMapTile replaces it.
 			picBox.Image.Dispose();
-			picBox.Image = (Bitmap)tmpMapTile.Clone();
-			tmpMapTile.Dispose();
+			picBox.Image = tmpMapTile;
 		}
 
 		/// <summary>

@@ -343,8 +343,7 @@ namespace MapEditor
       g.Dispose();
       // The old image is disposed before being replaced.
       picBox.Image.Dispose();
-      picBox.Image = (Bitmap)mapBmp.Clone();
-      mapBmp.Dispose();
+      picBox.Image = mapBmp;
     }
 
 	/////////////////////////////////////////////

@@ -195,8 +195,7 @@ namespace MapEditor
 
 			g.Dispose();
 			picBox.Image.Dispose();
-			picBox.Image = (Image)((Bitmap)mapImage).Clone();
-			mapImage.Dispose();
+			picBox.Image = mapImage;
 		}
 
 		public int SaveSpawnPointsFrame(ref BinaryWriter binWriter, ref int curOffset)
