@@ -113,7 +113,7 @@ namespace MapEditor
 			// a duplicate reference a second time does nothing.
 			for (int i = 0; i < m_selectedArray.Count; ++i)
 			{
-				tmpSelArray.Add(((Model)m_modelArray[(int)m_selectedArray[i]]));
+				tmpSelArray.Add(m_modelArray[(int)m_selectedArray[i]]);
 			}
 
 			for (int i = 0; i < tmpSelArray.Count; ++i)
@@ -189,13 +189,13 @@ namespace MapEditor
 					else
 						name = "no-name";
 
-					Font arialFont = new Font("Times New Roman", 10, FontStyle.Bold);
+					Font nameFont = new Font("Times New Roman", 10, FontStyle.Bold);
 					float	pointX, pointY;
 					pointX = ((((Model)m_modelArray[i]).m_posX)-startX);
 					pointY = ((((Model)m_modelArray[i]).m_posY)-startY)+spriteHeight/2;
 
-					mapDraw.DrawString(name, arialFont, Brushes.WhiteSmoke, pointX, pointY);
-					arialFont.Dispose();
+					mapDraw.DrawString(name, nameFont, Brushes.WhiteSmoke, pointX, pointY);
+					nameFont.Dispose();
 
 					if (m_selectedArray.IndexOf(i) != -1)
 					{
@@ -236,7 +236,7 @@ namespace MapEditor
 			binWriter.Write(0);
 			totSize += 4;
 
-			binWriter.Write((Int32)m_modelArray.Count);
+			binWriter.Write(m_modelArray.Count);
 			totSize += 4;
 
 			for (int i = 0; i < m_modelArray.Count; ++i)
@@ -255,10 +255,10 @@ namespace MapEditor
 				binWriter.Write(modelXY.Y);
 				totSize += 4;
 
-				binWriter.Write((Int32)((Model)m_modelArray[i]).m_modelIndex);
+				binWriter.Write(((Model)m_modelArray[i]).m_modelIndex);
 				totSize += 4;
 				
-				binWriter.Write((Int32)((Model)m_modelArray[i]).m_bmpIndex);
+				binWriter.Write(((Model)m_modelArray[i]).m_bmpIndex);
 				totSize += 4;
 			}
 

@@ -95,8 +95,8 @@ namespace MapEditor
         return -1;
       }
 
-      int pSmallWidth = (int)m_defBmp.Width;
-      int pSmallHeight = (int)m_defBmp.Height;
+      int pSmallWidth = m_defBmp.Width;
+      int pSmallHeight = m_defBmp.Height;
 
       // A hit is strictly within one icon width or height of the node on each side. The first
       // match in list order wins.
@@ -127,8 +127,8 @@ namespace MapEditor
         return;
       }
 
-      int pSmallWidth = (int)m_defBmp.Width;
-      int pSmallHeight = (int)m_defBmp.Height;
+      int pSmallWidth = m_defBmp.Width;
+      int pSmallHeight = m_defBmp.Height;
 
       for(int i = 0; i < m_pathPointArray.Count; i++)
       {
@@ -213,7 +213,7 @@ namespace MapEditor
       {
         // Node objects are gathered first because each removal shifts the indices held in
         // m_selectedPoints. A duplicate entry then finds nothing to remove.
-        arr.Add((PathNode)m_pathPointArray[(int)m_selectedPoints[i]]);
+        arr.Add(m_pathPointArray[(int)m_selectedPoints[i]]);
       }
 
       for ( int i = 0; i < arr.Count; i++ )
@@ -264,8 +264,8 @@ namespace MapEditor
       // Draws on a copy scaled to the picture box size, not on the shown image.
       Image    mapBmp              = new Bitmap(picBox.Image, picBox.Width, picBox.Height);
 
-      int      pSmallWidth         = (int)m_defBmp.Width;
-      int      pSmallHeight        = (int)m_defBmp.Height;
+      int      pSmallWidth         = m_defBmp.Width;
+      int      pSmallHeight        = m_defBmp.Height;
 
       int      mWidth              = mapBmp.Width;
       int      mHeight             = mapBmp.Height;
@@ -291,8 +291,8 @@ namespace MapEditor
             ((PathNode)m_pathPointArray[i]).m_posX < mapSizeWidth)
         {
           // Centres the icon on the node position.
-          float x = ((PathNode)m_pathPointArray[i]).m_posX-(offsetX)-((int)pSmallWidth/2);
-          float y = ((PathNode)m_pathPointArray[i]).m_posY-(offsetY)-((int)pSmallHeight/2);
+          float x = ((PathNode)m_pathPointArray[i]).m_posX-(offsetX)-(pSmallWidth/2);
+          float y = ((PathNode)m_pathPointArray[i]).m_posY-(offsetY)-(pSmallHeight/2);
 
           g.DrawImage(m_defBmp, x, y);
 
@@ -300,7 +300,7 @@ namespace MapEditor
           pointName  = m_name + i.ToString();
           float textX = ((PathNode)m_pathPointArray[i]).m_posX-(offsetX);
           // The name label sits just below the icon.
-          float textY = ((PathNode)m_pathPointArray[i]).m_posY-(offsetY)+((int)pSmallHeight/2);
+          float textY = ((PathNode)m_pathPointArray[i]).m_posY-(offsetY)+(pSmallHeight/2);
           g.DrawString(pointName, printFont, Brushes.WhiteSmoke, textX, textY);
 
           // Selected

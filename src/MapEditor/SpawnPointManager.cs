@@ -127,7 +127,7 @@ namespace MapEditor
 
 			for (int i = 0; i < m_selectedPoints.Count; i++)
 			{
-				selectedPoints.Add((SpawnPoint)m_spawnPointArray[(int)m_selectedPoints[i]]);
+				selectedPoints.Add(m_spawnPointArray[(int)m_selectedPoints[i]]);
 			}
 
 			for (int i = 0; i < selectedPoints.Count; i++)
@@ -178,8 +178,8 @@ namespace MapEditor
 					string tmpName = m_name + i.ToString();
 					Font drawFont = new Font("Times New Roman", 10, FontStyle.Bold);
 
-					float textPosX = (float)((SpawnPoint)m_spawnPointArray[i]).m_posX - minX;
-					float textPosY = (float)((SpawnPoint)m_spawnPointArray[i]).m_posY - minY + point_height / 2;
+					float textPosX = ((SpawnPoint)m_spawnPointArray[i]).m_posX - minX;
+					float textPosY = ((SpawnPoint)m_spawnPointArray[i]).m_posY - minY + point_height / 2;
 
 					g.DrawString(tmpName, drawFont, Brushes.WhiteSmoke, textPosX, textPosY);
 					drawFont.Dispose();

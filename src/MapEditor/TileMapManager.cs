@@ -106,7 +106,7 @@ namespace MapEditor
 			// The picture box gets a copy, so mapImage stays usable after the next frame replaces
 			// the box's image.
 			picBox.Image.Dispose();
-			picBox.Image = (Image)((Bitmap)mapImage).Clone();			
+			picBox.Image = (Image)mapImage.Clone();			
 		}
 
 		/// <summary>
@@ -116,16 +116,12 @@ namespace MapEditor
 		public void SelectTile(int mPosX, int mPosY)
 		{
 			Point tilePos = GetXYTilePos(mPosX,mPosY);
-			int x,y;
-			x = tilePos.X;y = tilePos.Y;
-			int xTiles = tWidth;
-			if(x >= xTiles)
+			if(tilePos.X >= tWidth)
 				return;
 			
-			int index = x+y*xTiles;
+			int index = tilePos.X+tilePos.Y*tWidth;
 			if(index >= tileArray.Count)
 			{
-				index = -1;
 				return;
 			}
 			((Tile)tileArray[index]).bSelected = true;
@@ -144,12 +140,11 @@ namespace MapEditor
 				begX = endX;
 				endX = temp;
 			}
-			int temp1;
 			if(endY < begY)
 			{
-				temp1 = begY;
+				temp = begY;
 				begY = endY;
-				endY = temp1;
+				endY = temp;
 			}
 			// A drag that leaves the view to the left or top starts at its edge.
 			if(begX < 0) begX = 0;
@@ -160,18 +155,16 @@ namespace MapEditor
 			int Ytiles =  endY/th - begY/th;
 			int Xtiles =  endX/tw - begX/tw;
 
-			// mXOrg walks the y coordinate and mYOrg the x coordinate; the names are the other way
-			// round, but the arguments passed to SelectTile are in the right order.
-			int mXOrg = begY;
+			int mYOrg = begY;
 			for(int i=0; i<=Ytiles; i++)
 			{
-				int mYOrg = begX;
+				int mXOrg = begX;
 				for(int j=0; j<=Xtiles; j++)
 				{
-					SelectTile(mYOrg,mXOrg);
-					mYOrg+=tw;
+					SelectTile(mXOrg,mYOrg);
+					mXOrg+=tw;
 				}
-				mXOrg+=th;
+				mYOrg+=th;
 			}
 		}
 
@@ -254,7 +247,7 @@ namespace MapEditor
 				selRect.Height = begY - endY;
 			}
 
-			Image rectImage = (Bitmap)mapImage.Clone();
+			Image rectImage = (Image)mapImage.Clone();
 			Pen rectPen = new Pen(Color.Fuchsia);
 			rectPen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
 			Graphics gr = Graphics.FromImage(rectImage);
@@ -263,7 +256,7 @@ namespace MapEditor
 			rectPen.Dispose();
 			selRect.X = selRect.Y = selRect.Width = selRect.Height = 0;
 			picBox.Image.Dispose();
-			picBox.Image = (Image)((Bitmap)rectImage).Clone();
+			picBox.Image = (Image)rectImage.Clone();
 			rectImage.Dispose();
 		}
 

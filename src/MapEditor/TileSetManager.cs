@@ -59,35 +59,35 @@ namespace MapEditor
 				Stream fStream;
 				if((fStream = saveFileDlg.OpenFile()) != null)
 				{					
-					StreamWriter fWriterer = new StreamWriter(fStream);
-					fWriterer.Write("TSET".ToCharArray());
-					fWriterer.Write(",");
-					fWriterer.Write(tileImageList.Images.Count.ToString());
-					fWriterer.Write(",");
-					fWriterer.Write("F");
-					fWriterer.WriteLine();
+					StreamWriter fWriter = new StreamWriter(fStream);
+					fWriter.Write("TSET".ToCharArray());
+					fWriter.Write(",");
+					fWriter.Write(tileImageList.Images.Count.ToString());
+					fWriter.Write(",");
+					fWriter.Write("F");
+					fWriter.WriteLine();
 					for(int i=0; i<tileImageList.Images.Count; i++)
 					{
 						if(m_tileNames.Count > i)
 						{
-							fWriterer.Write((string)m_tileNames[i]);
+							fWriter.Write((string)m_tileNames[i]);
 						}
 						else
 						{
 							// Tiles without a stored name get a "tileN.bmp" name, matching the
 							// file written for them below.
-							fWriterer.Write("tile" + i + ".bmp");
+							fWriter.Write("tile" + i + ".bmp");
 						}
-						fWriterer.Write(",");
-						fWriterer.Write(i.ToString());
-						fWriterer.Write(",");
+						fWriter.Write(",");
+						fWriter.Write(i.ToString());
+						fWriter.Write(",");
 						// Uses the current culture's number format, and LoadTileSet parses with
 						// the same culture, so the file is only portable between matching
 						// cultures.
-						fWriterer.Write(((float)this.frictionValuesArray[i]).ToString());
-						fWriterer.WriteLine();
+						fWriter.Write(((float)this.frictionValuesArray[i]).ToString());
+						fWriter.WriteLine();
 					}
-					fWriterer.Close();
+					fWriter.Close();
 					string bmpSavePath = Path.GetDirectoryName(saveFileDlg.FileName);
 
 					for(int i=0; i<tileImageList.Images.Count; i++)
@@ -297,8 +297,8 @@ namespace MapEditor
 			int pBoxW = picBox.Width;
 			int pBoxH = picBox.Height;
 			int mx = 0, my = 0;
-			int perLine=pBoxW,row=pBoxH,col=tileImageList.ImageSize.Width;
-			perLine = pBoxW/col;
+			int perLine, row;
+			perLine = pBoxW/tileImageList.ImageSize.Width;
 			// The +1 adds room for a partial last row; with 10 tiles and 4 per line this gives 3
 			// rows.
 			row = tileImageList.Images.Count/perLine+1;
@@ -335,19 +335,19 @@ namespace MapEditor
 		/// <param name="mPosY">the y position of the Mouse on the tileset</param>
 		public int SelectTile(int mPosX, int mPosY, PictureBox picBox)
 		{
-			int xle, yle;
-			xle = mPosX/tileImageList.ImageSize.Width;
-			yle = mPosY/tileImageList.ImageSize.Height;
+			int col, row;
+			col = mPosX/tileImageList.ImageSize.Width;
+			row = mPosY/tileImageList.ImageSize.Height;
 
 			// Columns are counted from the picture box width, matching the layout DisplayTileSet
 			// uses after it resizes the box.
 			int xTiles = picBox.Width/tileImageList.ImageSize.Width;
-			if(xle >= xTiles)
+			if(col >= xTiles)
 			{
 				selIndex = -1;
 				return selIndex;
 			}
-			selIndex = xle+yle*xTiles;
+			selIndex = col+row*xTiles;
 			if(selIndex >= (tileImageList.Images.Count))
 				selIndex = -1;
 			return selIndex;
@@ -374,7 +374,7 @@ namespace MapEditor
 		{
 			if(tileIndex < 0 || tileIndex >= tileImageList.Images.Count)
 				return;
-			this.frictionValuesArray[tileIndex] = (float)fVal;
+			this.frictionValuesArray[tileIndex] = fVal;
 		}
 
 		/// <summary>
