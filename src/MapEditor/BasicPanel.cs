@@ -202,25 +202,25 @@ namespace mapEditor
 
         /// <summary>
         /// Turns a drag in any direction into a whole-tile rectangle clamped to 0..maxCol-1 and
-        /// 0..maxRow-1. Here x1/y1 hold the larger end. For example, st (5,2), en (3,4) with maxCol
+        /// 0..maxRow-1. For example, st (5,2), en (3,4) with maxCol
         /// 4 and maxRow 8 gives (3,2,1,3).
         /// </summary>
         public Rectangle getCursorRect(Point st, Point en, int maxCol, int maxRow)
         {
             //キャンバスのマップチップ座標を算出
-            int x1 = Math.Max(Math.Max(en.X, st.X), 0);
-            int x2 = Math.Max(Math.Min(en.X, st.X), 0);
-            int y1 = Math.Max(Math.Max(en.Y, st.Y), 0);
-            int y2 = Math.Max(Math.Min(en.Y, st.Y), 0);
-            x2 = Math.Min(x2, maxCol - 1);
-            y2 = Math.Min(y2, maxRow - 1);
-            x1 = Math.Min(x1, maxCol - 1);
-            y1 = Math.Min(y1, maxRow - 1);
+            int xmax = Math.Max(Math.Max(en.X, st.X), 0);
+            int xmin = Math.Max(Math.Min(en.X, st.X), 0);
+            int ymax = Math.Max(Math.Max(en.Y, st.Y), 0);
+            int ymin = Math.Max(Math.Min(en.Y, st.Y), 0);
+            xmin = Math.Min(xmin, maxCol - 1);
+            ymin = Math.Min(ymin, maxRow - 1);
+            xmax = Math.Min(xmax, maxCol - 1);
+            ymax = Math.Min(ymax, maxRow - 1);
 
-            int col = x1 - x2 + 1;
-            int row = y1 - y2 + 1;
+            int col = xmax - xmin + 1;
+            int row = ymax - ymin + 1;
 
-            return new Rectangle(x2, y2, col, row);
+            return new Rectangle(xmin, ymin, col, row);
         }
 
         public void drawCursor(Graphics g, Rectangle rec, int Pn)

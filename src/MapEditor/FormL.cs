@@ -72,7 +72,7 @@ namespace mapEditor
             //レイヤー名をクリックするとレイヤー番号変えるように -> レイヤー切り替え
             C.mapDataList[C.mapDataList.Count - 1].laLayerTitle.Click += new EventHandler(onClick_layer);
 
-            // The scroll content height is the number of panels times 52.
+            // The scroll content height is the number of panels times PANEL_HEIGHT.
             initScrollBar(7, PANEL_HEIGHT * C.layerCnt);
 
             Closing += new CancelEventHandler(onClosing);

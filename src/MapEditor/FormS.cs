@@ -122,7 +122,7 @@ namespace mapEditor
             //幅や高さが0の時は(1,1)のデータになるようにした。
             if (w > 0 && h > 0)
             {
-                rectSrc = new RectangleF(slideX / 1, slideY / 1, w, h);
+                rectSrc = new RectangleF(slideX, slideY, w, h);
             }
             else
             {
@@ -201,8 +201,8 @@ namespace mapEditor
 			int mapWidth = C.mapDataList[C.layerNum].gCol;
 			int mapHeight = C.mapDataList[C.layerNum].gRow;
 			
-			FormS form2 = sender as FormS;
-			if (!form2.Focused) return;
+			FormS f = sender as FormS;
+			if (!f.Focused) return;
             if (isMouseDown == FormClick.None) return;
             isMouseDown = FormClick.None;
 
@@ -211,13 +211,13 @@ namespace mapEditor
 			if(p.X >= 0 && p.Y >= 0 && p.X < mapWidth && p.Y < mapHeight){
 				enPos = p;
 			
-			Rectangle xxx = getCursorRect(stPos,enPos,mapWidth,mapHeight);
-            Console.WriteLine(stPos + "と" + enPos + "レクタングル" + xxx.ToString());
+			Rectangle rec = getCursorRect(stPos,enPos,mapWidth,mapHeight);
+            Console.WriteLine(stPos + "と" + enPos + "レクタングル" + rec.ToString());
 			
 			// C.idx is taken from the top-left tile of the range, with C.idxRec holding the full
 			// range.
-			C.idx = C.getIdxFromPos(new Point(xxx.X,xxx.Y), mapWidth);
-			C.idxRec = xxx;
+			C.idx = C.getIdxFromPos(new Point(rec.X,rec.Y), mapWidth);
+			C.idxRec = rec;
 			}
 			repaint();
         }
@@ -251,10 +251,10 @@ namespace mapEditor
             int mapHeight = C.mapDataList[C.layerNum].gRow;
             mouseOver = false;
             // Leaving the window commits the current range, just as a release does.
-            Rectangle xxx = getCursorRect(stPos,enPos,mapWidth,mapHeight);
+            Rectangle rec = getCursorRect(stPos,enPos,mapWidth,mapHeight);
 			
-			C.idx = C.getIdxFromPos(new Point(xxx.X,xxx.Y), mapWidth);
-			C.idxRec = xxx;
+			C.idx = C.getIdxFromPos(new Point(rec.X,rec.Y), mapWidth);
+			C.idxRec = rec;
             repaint();
 
         }

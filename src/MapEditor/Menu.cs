@@ -27,7 +27,7 @@ namespace mapEditor
                 Controls.Add(c);
                 x += margin + c.Width;
             }
-            MyToolTip mytp = new MyToolTip(co);
+            new MyToolTip(co);
 
         }
     }
@@ -88,14 +88,14 @@ namespace mapEditor
             Size = new Size(90, 32);
 
             //リスト変更時に発生
-            box.SelectedIndexChanged += new EventHandler(Test);
+            box.SelectedIndexChanged += new EventHandler(OnSelectedIndexChanged_box);
 
             this.Controls.Add(draw);
 
             this.Controls.Add(box);
             SelectedIndexChanged += new EventHandler(OnSelectChange_Mag);
         }
-        void Test(System.Object sender, EventArgs e)
+        void OnSelectedIndexChanged_box(System.Object sender, EventArgs e)
         {
             selectStr = ((System.Windows.Forms.ComboBox)sender).Text;
             // Never null here, because the constructor subscribes OnSelectChange_Mag.

@@ -210,11 +210,9 @@ namespace mapEditor
             if(rangeRect.HasValue)//選択領域
                 drawCursor(vsg2, (Rectangle)rangeRect, 0);
 
-            int x2 = 0;
-            int y2 = 0;
             // NearestNeighbor keeps the tile pixels sharp when zoomed.
             Bitmap tempVScreen = C.ResizeBitmap(vScreen, (int)(vScreen.Width * mag), (int)(vScreen.Height * mag), InterpolationMode.NearestNeighbor);
-            e.Graphics.DrawImage(tempVScreen, x2, y2, tempVScreen.Width, tempVScreen.Height);
+            e.Graphics.DrawImage(tempVScreen, 0, 0, tempVScreen.Width, tempVScreen.Height);
             e.Graphics.DrawImage(vScreen2, 0, 0, winWidth, winHeight);
             //vScreenの画像を描画
             tempVScreen.Dispose();
@@ -225,8 +223,8 @@ namespace mapEditor
         {
             for (int i = 0; i <= C.row; i++)
                 g.DrawLine(sPn, -sx, -sy + i * C.tileHeight * mag, -sx + C.tileWidth * C.col * mag, -sy + i * C.tileHeight * mag);
-            for (int i2 = 0; i2 <= C.col; i2++)
-                g.DrawLine(sPn, -sx + i2 * C.tileWidth * mag, -sy, -sx + i2 * C.tileWidth * mag, -sy + C.tileHeight * C.row * mag);
+            for (int i = 0; i <= C.col; i++)
+                g.DrawLine(sPn, -sx + i * C.tileWidth * mag, -sy, -sx + i * C.tileWidth * mag, -sy + C.tileHeight * C.row * mag);
         }
         private void drawCursorChip(Graphics g)
         {
