@@ -50,11 +50,11 @@ namespace mapEditor
             // Indices count across the tileset row by row, so one step down adds gCol. With gCol
             // 8, idx 10 and a 3x2 selection: top right 12, bottom left 18, bottom right 20.
             int gCol = C.mapDataList[C.layerNum].gCol;
-            int s = C.idx + p.Width - 1;
-            int e = C.idx + (p.Height - 1) * gCol;
+            int topRight = C.idx + p.Width - 1;
+            int bottomLeft = C.idx + (p.Height - 1) * gCol;
             // Bottom-right tileset index; the one-row and one-column cases reuse it as the second
             // end.
-            int gRow = C.idx + (p.Height - 1) * gCol + p.Width - 1 ;
+            int bottomRight = C.idx + (p.Height - 1) * gCol + p.Width - 1 ;
             // A single tile shows only its index; a line of tiles shows both ends; a block shows
             // all four corners.
             if (p.Width == 1 && p.Height == 1)
@@ -64,15 +64,15 @@ namespace mapEditor
             }
             if (p.Width == 1)
             {
-                toolStripStatusLabel1.Text = "マップチップインデックス：｛　上：" + C.idx + "　下：" + gRow + "　}";
+                toolStripStatusLabel1.Text = "マップチップインデックス：｛　上：" + C.idx + "　下：" + bottomRight + "　}";
                 return;
             }
             if (p.Height == 1)
             {
-                toolStripStatusLabel1.Text = "マップチップインデックス：｛　左：" + C.idx + "　右：" + gRow + "　}";
+                toolStripStatusLabel1.Text = "マップチップインデックス：｛　左：" + C.idx + "　右：" + bottomRight + "　}";
                 return;
             }
-            toolStripStatusLabel1.Text = "マップチップインデックス：｛　左上：" + C.idx + "　右上：" + s + "　左下：" + e + "　右下：" + gRow + "　}";
+            toolStripStatusLabel1.Text = "マップチップインデックス：｛　左上：" + C.idx + "　右上：" + topRight + "　左下：" + bottomLeft + "　右下：" + bottomRight + "　}";
         }
         public void SetStatusBarLeftText(string str)
         {
@@ -113,7 +113,7 @@ namespace mapEditor
             // 
             // Form1
             // 
-            this.Controls.Add((Control)this.statusStrip1);
+            this.Controls.Add(this.statusStrip1);
             this.statusStrip1.ResumeLayout(false);
             this.statusStrip1.PerformLayout();
             this.ResumeLayout(false);
@@ -331,7 +331,7 @@ namespace mapEditor
                 else
                 {
                     sub[i] = new MyToolStripMenuItem(sMp[i].str, sMp[i].img, sMp[i].eh, sMp[i].co);
-                    sub[i].SetEnabled(sMp[i].eneble);
+                    sub[i].SetEnabled(sMp[i].enable);
                     sub[i].SetChecked(sMp[i].check);
                     if (sMp[i].keys.HasValue)
                         sub[i].ShortcutKeys = (Keys)sMp[i].keys;
@@ -348,7 +348,7 @@ namespace mapEditor
     {
         public string str;
         public EventHandler eh;
-        public bool eneble;
+        public bool enable;
         public bool check;
         public Image img;
         public Keys? keys;
@@ -358,7 +358,7 @@ namespace mapEditor
             str = sStr;
             img = sImg;
             eh = sEh;
-            eneble = sEnable;
+            enable = sEnable;
             check = sCheck;
             keys = sKeys;
             co = sCo;
