@@ -39,10 +39,10 @@ namespace MapEditor
             return savePath != null;
         }
 
-        public static string SelectFile(string fileExtentions)
+        public static string SelectFile(string fileExtensions)
         {
             OpenFileDialog chooser = new OpenFileDialog();
-            chooser.Filter = fileExtentions;
+            chooser.Filter = fileExtensions;
 
             if (chooser.ShowDialog() == DialogResult.OK)
             {
@@ -54,12 +54,12 @@ namespace MapEditor
             }
         }
 
-        public static string[] SelectFiles(string fileExtentions)
+        public static string[] SelectFiles(string fileExtensions)
         {
             OpenFileDialog chooser = new OpenFileDialog();
             chooser.SupportMultiDottedExtensions = true;
             chooser.Multiselect = true;
-            chooser.Filter = fileExtentions;
+            chooser.Filter = fileExtensions;
 
             if (chooser.ShowDialog() == DialogResult.OK)
             {
@@ -71,15 +71,15 @@ namespace MapEditor
             }
         }
 
-        public static bool TrySelectFile(string fileExtentions, out string filePath)
+        public static bool TrySelectFile(string fileExtensions, out string filePath)
         {
-            filePath = SelectFile(fileExtentions);
+            filePath = SelectFile(fileExtensions);
             return filePath != null;
         }
 
-        public static bool TrySelectFiles(string fileExtentions, out string[] filePaths)
+        public static bool TrySelectFiles(string fileExtensions, out string[] filePaths)
         {
-            filePaths = SelectFiles(fileExtentions);
+            filePaths = SelectFiles(fileExtensions);
             return filePaths != null;
         }
 

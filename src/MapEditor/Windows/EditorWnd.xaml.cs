@@ -339,8 +339,8 @@ namespace MapEditor.Windows
                 Height = CELLHEIGHT,
                 Uid = "i" + CellIndexes.X.ToString() + ";" + CellIndexes.Y.ToString()
             };
-            Canvas.SetLeft(img, (double)CellIndexes.X * CELLWIDTH);
-            Canvas.SetTop(img, (double)CellIndexes.Y * CELLHEIGHT);
+            Canvas.SetLeft(img, CellIndexes.X * CELLWIDTH);
+            Canvas.SetTop(img, CellIndexes.Y * CELLHEIGHT);
             canvasMap.Children.Add(img);
             GetMapCell(coord0).Item = texture;
         }
@@ -354,8 +354,8 @@ namespace MapEditor.Windows
                 Height = miniMapCellHeight,
                 Uid = "i" + CellIndexes.X.ToString() + ";" + CellIndexes.Y.ToString()
             };
-            Canvas.SetLeft(img, (double)CellIndexes.X * miniMapCellWidth);
-            Canvas.SetTop(img, (double)CellIndexes.Y * miniMapCellHeight);
+            Canvas.SetLeft(img, CellIndexes.X * miniMapCellWidth);
+            Canvas.SetTop(img, CellIndexes.Y * miniMapCellHeight);
             canvasMiniMap.Children.Add(img);
         }
         private void DrowTexture(Point pos)
@@ -379,8 +379,8 @@ namespace MapEditor.Windows
                     Height = CELLHEIGHT,
                     Uid = "b" + CellIndexes.X.ToString() + ";" + CellIndexes.Y.ToString()
                 };
-                Canvas.SetLeft(img, (double)CellIndexes.X * CELLWIDTH);
-                Canvas.SetTop(img, (double)CellIndexes.Y * CELLHEIGHT);
+                Canvas.SetLeft(img, CellIndexes.X * CELLWIDTH);
+                Canvas.SetTop(img, CellIndexes.Y * CELLHEIGHT);
                 canvasMap.Children.Add(img);
 
 
@@ -392,8 +392,8 @@ namespace MapEditor.Windows
                     Height = miniMapCellHeight,
                     Uid = "b" + CellIndexes.X.ToString() + ";" + CellIndexes.Y.ToString()
                 };
-                Canvas.SetLeft(mmImg, (double)CellIndexes.X * miniMapCellWidth);
-                Canvas.SetTop(mmImg, (double)CellIndexes.Y * miniMapCellHeight);
+                Canvas.SetLeft(mmImg, CellIndexes.X * miniMapCellWidth);
+                Canvas.SetTop(mmImg, CellIndexes.Y * miniMapCellHeight);
                 canvasMiniMap.Children.Add(mmImg);
 
                 cell.Background = activeTexture;
@@ -421,8 +421,8 @@ namespace MapEditor.Windows
                         Height = CELLHEIGHT,
                         Uid = "i" + CellIndexes.X.ToString() + ";" + CellIndexes.Y.ToString()
                     };
-                    Canvas.SetLeft(img, (double)CellIndexes.X * CELLWIDTH);
-                    Canvas.SetTop(img, (double)CellIndexes.Y * CELLHEIGHT);
+                    Canvas.SetLeft(img, CellIndexes.X * CELLWIDTH);
+                    Canvas.SetTop(img, CellIndexes.Y * CELLHEIGHT);
                     canvasMap.Children.Add(img);
                 }
                 {
@@ -434,8 +434,8 @@ namespace MapEditor.Windows
                         Height = miniMapCellHeight,
                         Uid = "i" + CellIndexes.X.ToString() + ";" + CellIndexes.Y.ToString()
                     };
-                    Canvas.SetLeft(mmImg, (double)CellIndexes.X * miniMapCellWidth);
-                    Canvas.SetTop(mmImg, (double)CellIndexes.Y * miniMapCellHeight);
+                    Canvas.SetLeft(mmImg, CellIndexes.X * miniMapCellWidth);
+                    Canvas.SetTop(mmImg, CellIndexes.Y * miniMapCellHeight);
                     canvasMiniMap.Children.Add(mmImg);
 
                 }
@@ -863,8 +863,8 @@ namespace MapEditor.Windows
                         Image backimg = new Image()
                         {
                             Source = new BitmapImage(new Uri(Directory.GetCurrentDirectory() + @"\" + Keys.SingleOrDefault(u => u.Key == back).Path)),
-                            Height = 48,
-                            Width = 48,
+                            Height = CELLHEIGHT,
+                            Width = CELLWIDTH,
                             Uid = "b" + j.ToString() + ";" + (i - 1).ToString()
                         };
 
@@ -874,8 +874,8 @@ namespace MapEditor.Windows
                             frontimg = new Image()
                             {
                                 Source = new BitmapImage(new Uri(Directory.GetCurrentDirectory() + @"\" + Keys.SingleOrDefault(u => u.Key == front).Path)),
-                                Height = 48,
-                                Width = 48,
+                                Height = CELLHEIGHT,
+                                Width = CELLWIDTH,
                                 Uid = "i" + j.ToString() + ";" + (i - 1).ToString()
                             };
                         }
@@ -941,7 +941,6 @@ namespace MapEditor.Windows
                     }
                 }
             // The new map replaces the old one only after every cell has been built.
-            map = null;
             map = curmap;
             /** _______________ **/
 

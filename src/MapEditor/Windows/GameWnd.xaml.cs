@@ -112,12 +112,12 @@ namespace MapEditor.Windows
         /// Loads a saved game. The map and players come from the caller, so InitializeMapData is
         /// skipped. The first player becomes the active one, and players must be non-empty.
         /// </summary>
-        public GameWnd(int heigth, int width, List<Player> _players, GameMapCell[,] _map, MenuWnd main)
+        public GameWnd(int height, int width, List<Player> _players, GameMapCell[,] _map, MenuWnd main)
         {
             InitializeComponent();
 
             mainWindow = main;
-            MAPHEIGHT = heigth;
+            MAPHEIGHT = height;
             MAPWIDTH = width;
             map = _map;
             players = _players;
