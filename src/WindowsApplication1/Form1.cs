@@ -438,7 +438,7 @@ namespace WindowsApplication1
             {
                 // Whole percentage of norma over count, truncated, so 15 of 20 gives 75. A zero
                 // count shows "---%" instead of dividing.
-                form2.NPLabel.Text = (int)((decimal)100 * form2.NormaCount.Value / form2.SuikaCount.Value) + "";
+                form2.NPLabel.Text = (int)(100 * form2.NormaCount.Value / form2.SuikaCount.Value) + "";
             }
             else
             {
@@ -524,7 +524,7 @@ namespace WindowsApplication1
             while (!reader.EndOfStream)
             {
                 // 読み込み済みのフラグ
-                bool readingError = false;
+                bool alreadyRead = false;
 
                 // 一行を読み込む
                 strLine = reader.ReadLine();
@@ -538,11 +538,11 @@ namespace WindowsApplication1
                     if (strLine.StartsWith(item.Name))
                     {
                         item.Text = strLine.Substring(item.Name.Length).Trim();
-                        readingError = true;
+                        alreadyRead = true;
                         break;
                     }
                 }
-                if (!readingError)
+                if (!alreadyRead)
                 {
                     foreach (NumericUpDown item in CounterList)
                     {
@@ -552,12 +552,12 @@ namespace WindowsApplication1
                             // and Maximum, because assigning an out-of-range Value throws.
                             int val = int.Parse(strLine.Substring(item.Name.Length).Trim());
                             item.Value = val > item.Minimum ? val < item.Maximum ? val : item.Maximum : item.Minimum;
-                            readingError = true;
+                            alreadyRead = true;
                             break;
                         }
                     }
                 }
-                if (!readingError)
+                if (!alreadyRead)
                 {
                     foreach (ComboBox item in ComboBoxList)
                     {
@@ -567,22 +567,22 @@ namespace WindowsApplication1
                             // A negative index becomes 0 and one past the end becomes the last
                             // item.
                             item.SelectedIndex = val >= 0 ? val < item.Items.Count ? val : item.Items.Count - 1 : 0;
-                            readingError = true;
+                            alreadyRead = true;
                             break;
                         }
                     }
                 }
 
                 // 追加トラップを追加する
-                if (!readingError)
+                if (!alreadyRead)
                 {
                     // Lines not matched to a control are offered to form2 as extra traps;
                     // addAddTrap reports whether it took the line.
-                    readingError = form2.addAddTrap(strLine);
+                    alreadyRead = form2.addAddTrap(strLine);
                 }
 
                 // それ以外のときは
-                if (!readingError && strLine != "")
+                if (!alreadyRead && strLine != "")
                 {
                     // ヒント欄に追加
                     OtherStatus.Text += strLine + "\n";
@@ -798,15 +798,15 @@ namespace WindowsApplication1
             // 地形の編集画面を作る
             try
             {
-                Bitmap newBmp1 = new Bitmap(ImageName.Text);
+                Bitmap srcBmp = new Bitmap(ImageName.Text);
                 // The image is redrawn into a new 24bpp bitmap whatever the source format, so each
                 // pixel is exactly three bytes. The x * 3 offset below depends on this.
-                newBmp = new Bitmap(newBmp1.Size.Width, newBmp1.Size.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-                Graphics ret = Graphics.FromImage(newBmp);
-                ret.ResetTransform();
+                newBmp = new Bitmap(srcBmp.Size.Width, srcBmp.Size.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                Graphics g = Graphics.FromImage(newBmp);
+                g.ResetTransform();
                 // Drawn at its size in pixels, whatever resolution the file stores.
-                ret.DrawImage(newBmp1,0,0,newBmp1.Width,newBmp1.Height);
-                newBmp1.Dispose();
+                g.DrawImage(srcBmp,0,0,srcBmp.Width,srcBmp.Height);
+                srcBmp.Dispose();
             }
             catch (ArgumentException)
             {
@@ -902,7 +902,7 @@ namespace WindowsApplication1
                         // reaches 4095, the largest count that fits in the 12 bits above the flag.
                         if (co != old || Length >= 4095)
                         {
-                            if (old >= 00 && Length > 0)
+                            if (old >= 0 && Length > 0)
                             {
                                 // Each run is one ushort, with the length in the upper 12 bits and
                                 // the flag in the lower 4. A run of 10 pixels with flag 5 is
