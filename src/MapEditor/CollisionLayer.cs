@@ -90,8 +90,8 @@ namespace MapEditor
 
         public override void Draw(IDrawingContext context)
         {
-            // Cell size 64 matches Globals.TileSize, and blocked cells are drawn at half opacity.
-            context.DrawVisibleGrid(CollisionGrid, 64, gridColor, 0.5f);
+            // Cells are Globals.TileSize wide, and blocked cells are drawn at half opacity.
+            context.DrawVisibleGrid(CollisionGrid, Globals.TileSize, gridColor, 0.5f);
 
             foreach (Polygon polygon in polygons)
             {
@@ -107,7 +107,7 @@ namespace MapEditor
             // Each edit builds a command, runs it, and then records it, so undo sees it already
             // applied.
             E_Utils.IUndoRedoCommand command = UndoRedoFactory.Instance.
-                CreatePolygonAddComand(polygons, polygon);
+                CreatePolygonAddCommand(polygons, polygon);
             command.Excecute();
             UndoRedoCollection.AddComand(command);
         }
@@ -115,7 +115,7 @@ namespace MapEditor
         public void RemovePolygon(Polygon polygon)
         {
             E_Utils.IUndoRedoCommand command = UndoRedoFactory.Instance.
-                CreatePolygonRemoveComand(polygons, polygon);
+                CreatePolygonRemoveCommand(polygons, polygon);
             command.Excecute();
             UndoRedoCollection.AddComand(command);
         }
@@ -123,7 +123,7 @@ namespace MapEditor
         public void RemovePolygons(List<Polygon> polygons)
         {
             E_Utils.IUndoRedoCommand command = UndoRedoFactory.Instance.
-                CreatePolygonRemoveComand(this.polygons, polygons);
+                CreatePolygonRemoveCommand(this.polygons, polygons);
             command.Excecute();
             UndoRedoCollection.AddComand(command);
         }
@@ -133,7 +133,7 @@ namespace MapEditor
         public override void RemoveSubGrid(Point topLeft, int width, int height)
         {
             E_Utils.IUndoRedoCommand command = UndoRedoFactory.Instance.
-                CreateGridChangeComandRemove(CollisionGrid, topLeft, width, height);
+                CreateGridChangeCommandRemove(CollisionGrid, topLeft, width, height);
             command.Excecute();
             UndoRedoCollection.AddComand(command);
         }

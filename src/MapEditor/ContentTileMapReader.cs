@@ -2,7 +2,7 @@ using ContentManagement;
 
 namespace MapEditor
 {
-    class ContentEndlessTileDataReader : EndlessGridWriter<TileData>
+    class ContentEndlessTileDataWriter : EndlessGridWriter<TileData>
     {
         protected override string ItemValueAsString(TileData itemValue)
         {
@@ -12,7 +12,7 @@ namespace MapEditor
         }
     }
 
-    class ContentEndlessTileDataWriter : EndlessGridReader<TileData>
+    class ContentEndlessTileDataReader : EndlessGridReader<TileData>
     {
         protected override TileData CreateItemFromString(string itemValue)
         {

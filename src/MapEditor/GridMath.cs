@@ -40,7 +40,7 @@ namespace MapEditor
         }
 
 
-        public static Point TopLeftOfSubGrid(Point worldPos, int gridWidth, int gridHeigh, int gridBlockSize)
+        public static Point TopLeftOfSubGrid(Point worldPos, int gridWidth, int gridHeight, int gridBlockSize)
         {
             Point leftTopGridIndex;
 
@@ -52,10 +52,10 @@ namespace MapEditor
             else
                 leftTopGridIndex.X = GetRangeIndex(worldPos.X - gridWidth / 2 * gridBlockSize, gridBlockSize);
 
-            if (gridHeigh.IsEven())
-                leftTopGridIndex.Y = GetRoundedRangeIndex(worldPos.Y - gridHeigh / 2 * gridBlockSize, gridBlockSize);
+            if (gridHeight.IsEven())
+                leftTopGridIndex.Y = GetRoundedRangeIndex(worldPos.Y - gridHeight / 2 * gridBlockSize, gridBlockSize);
             else
-                leftTopGridIndex.Y = GetRangeIndex(worldPos.Y - gridHeigh / 2 * gridBlockSize, gridBlockSize);
+                leftTopGridIndex.Y = GetRangeIndex(worldPos.Y - gridHeight / 2 * gridBlockSize, gridBlockSize);
 
             return leftTopGridIndex;
         }

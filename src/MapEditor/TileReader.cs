@@ -12,7 +12,7 @@ namespace MapEditor
             // same instance.
             return new Tile()
             {
-                SorceRect = reader.ReadObject<Microsoft.Xna.Framework.Rectangle>("SorceRect"),
+                SourceRect = reader.ReadObject<Microsoft.Xna.Framework.Rectangle>("SorceRect"),
                 Texture = reader.ReadSharedContent<Texture2D>(null)
             };
         }
@@ -22,7 +22,7 @@ namespace MapEditor
     {
         protected override void WriteContent(Tile value, ContentWriter writer)
         {
-            writer.WriteObject(value.SorceRect, "SorceRect");
+            writer.WriteObject(value.SourceRect, "SorceRect");
             // The texture name is its shared-content key; a texture with a null name or no texture
             // would fail here.
             writer.WriteSharedObject(value.Texture, value.Texture.Name, null);

@@ -39,7 +39,7 @@ namespace MapEditor
         {
             // Throws a NullReferenceException instead of ArgumentNullException.
             if (core == null) { throw new NullReferenceException("Core cannot be null!"); }
-            SetupMapHoocks(core);
+            SetupMapHooks(core);
             ChooseData(core);
         }
 
@@ -78,7 +78,7 @@ namespace MapEditor
             Layer = null;
         }
 
-        private void SetupMapHoocks(Core core)
+        private void SetupMapHooks(Core core)
         {
             var map = core.GetSharedData<Map>();
 

@@ -286,9 +286,9 @@ namespace MapEditor.Non_Window_Components
                 // Texture names get a ".png" suffix here and in Textures, so a reader matches them
                 // as file names.
                 writer.WriteAttributeString("Texture", tile.Texture.Name + ".png");
-                Rectangle sorceRect = tile.SorceRect;
-                string tileString = string.Format("{0}|{1}|{2}|{3}", sorceRect.X, sorceRect.Y
-                    , sorceRect.Width, sorceRect.Height);
+                Rectangle sourceRect = tile.SourceRect;
+                string tileString = string.Format("{0}|{1}|{2}|{3}", sourceRect.X, sourceRect.Y
+                    , sourceRect.Width, sourceRect.Height);
                 writer.WriteString(tileString);
                 writer.WriteEndElement();
             }

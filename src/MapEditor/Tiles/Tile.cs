@@ -11,7 +11,7 @@ namespace MapEditor.Tiles
     {
         #region Properties
         public Texture2D Texture { get; set; }
-        public Rectangle SorceRect { get; set; }
+        public Rectangle SourceRect { get; set; }
         #endregion
 
         public Tile()
@@ -19,17 +19,17 @@ namespace MapEditor.Tiles
         {
         }
 
-        public Tile(Texture2D texture, Rectangle sorceRect)
+        public Tile(Texture2D texture, Rectangle sourceRect)
         {
             Texture = texture;
-            SorceRect = sorceRect;
+            SourceRect = sourceRect;
         }
 
         public void Draw(SpriteBatch batch, Rectangle position, byte Opacity)
         {
             // Only alpha varies; white RGB leaves the texture colours unchanged.
             Color color = new Color(255, 255, 255, (int)Opacity);
-            batch.Draw(Texture, position, SorceRect, color, 0, Vector2.Zero, SpriteEffects.None, 0);
+            batch.Draw(Texture, position, SourceRect, color, 0, Vector2.Zero, SpriteEffects.None, 0);
         }
     }
 }

@@ -21,7 +21,7 @@ namespace MapEditor.UndoRedoCommands
         private List<T> newValues;
         private Utils.INegativeGrid<T> grid;
 
-        public GridChangeCommand(Utils.INegativeGrid<T> grid, List<Point> indecies, List<T> newValues)
+        public GridChangeCommand(Utils.INegativeGrid<T> grid, List<Point> indices, List<T> newValues)
         {
             this.grid = grid;
 
@@ -30,17 +30,17 @@ namespace MapEditor.UndoRedoCommands
             oldValues = new List<T>();
             
             // Pairs each index with the value at the same position, so newValues needs at least as
-            // many entries as indecies.
-            for (int i = 0; i < indecies.Count; i++)
+            // many entries as indices.
+            for (int i = 0; i < indices.Count; i++)
             {
                 T newValue = newValues[i];
-                T oldValue = grid[indecies[i]];
+                T oldValue = grid[indices[i]];
 
                 // Cells that already hold the new value are dropped here; a command can end up
                 // with no affected cells.
                 if (! newValue.Equals(oldValue))
                 {
-                    affectedIndexes.Add(indecies[i]);
+                    affectedIndexes.Add(indices[i]);
                     this.newValues.Add(newValue);
                     oldValues.Add(oldValue);
                 }

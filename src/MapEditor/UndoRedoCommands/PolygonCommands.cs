@@ -61,9 +61,9 @@ namespace MapEditor.UndoRedoCommands
         /// Assumes the next command is also a remove; polygons already in the list are not added
         /// twice.
         /// </summary>
-        public override IUndoRedoCommand Merge(IUndoRedoCommand newxtCommand)
+        public override IUndoRedoCommand Merge(IUndoRedoCommand nextCommand)
         {
-            PolygonRemoveCommand nextPolygonCommand = newxtCommand as PolygonRemoveCommand;
+            PolygonRemoveCommand nextPolygonCommand = nextCommand as PolygonRemoveCommand;
 
             foreach (Polygon polygon in nextPolygonCommand.polygons)
             {
@@ -77,9 +77,9 @@ namespace MapEditor.UndoRedoCommands
         }
     }
 
-    class PolygonAddComand : PolygonCommand
+    class PolygonAddCommand : PolygonCommand
     {
-        public PolygonAddComand(PolygonCollection polygonCollection, List<Polygon> newPolygons)
+        public PolygonAddCommand(PolygonCollection polygonCollection, List<Polygon> newPolygons)
             : base(polygonCollection, newPolygons)
         {
 
@@ -105,9 +105,9 @@ namespace MapEditor.UndoRedoCommands
         /// Assumes the next command is also an add; polygons already in the list are not added
         /// twice.
         /// </summary>
-        public override IUndoRedoCommand Merge(IUndoRedoCommand newxtCommand)
+        public override IUndoRedoCommand Merge(IUndoRedoCommand nextCommand)
         {
-            PolygonAddComand nextPolygonCommand = newxtCommand as PolygonAddComand;
+            PolygonAddCommand nextPolygonCommand = nextCommand as PolygonAddCommand;
 
             foreach (Polygon polygon in nextPolygonCommand.polygons)
             {

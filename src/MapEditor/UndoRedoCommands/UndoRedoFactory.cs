@@ -52,14 +52,14 @@ namespace MapEditor.UndoRedoCommands
             return new GridChangeCommand<T>(grid, indexes, values);
         }
 
-        public IUndoRedoCommand CreateGridChangeComandRemove<T>(INegativeGrid<T> grid, Point topLeft, int width, int heigh)
+        public IUndoRedoCommand CreateGridChangeCommandRemove<T>(INegativeGrid<T> grid, Point topLeft, int width, int height)
             where T : IEquatable<T>
         {
-            List<Point> indexes = GenerateIndexes(topLeft, width, heigh);
+            List<Point> indexes = GenerateIndexes(topLeft, width, height);
 
             List<T> values = new List<T>();
 
-            for (int yIndex = 0; yIndex < heigh; yIndex++)
+            for (int yIndex = 0; yIndex < height; yIndex++)
             {
                 for (int xIndex = 0; xIndex < width; xIndex++)
                 {
@@ -86,7 +86,7 @@ namespace MapEditor.UndoRedoCommands
             return indexes;
         }
 
-        public IUndoRedoCommand CreatePolygonAddComand(PolygonCollection polygonCollection, Polygon change)
+        public IUndoRedoCommand CreatePolygonAddCommand(PolygonCollection polygonCollection, Polygon change)
         {
             List<Polygon> newPolygons;
 
@@ -101,20 +101,20 @@ namespace MapEditor.UndoRedoCommands
                 newPolygons = new List<Polygon>() { change };
             }
 
-            return new PolygonAddComand(polygonCollection, newPolygons);
+            return new PolygonAddCommand(polygonCollection, newPolygons);
         }
 
-        public IUndoRedoCommand CreatePolygonAddComand(PolygonCollection polygonCollection, List<Polygon> polygonsToAdd)
+        public IUndoRedoCommand CreatePolygonAddCommand(PolygonCollection polygonCollection, List<Polygon> polygonsToAdd)
         {
-            return new PolygonAddComand(polygonCollection, polygonsToAdd);
+            return new PolygonAddCommand(polygonCollection, polygonsToAdd);
         }
 
-        public IUndoRedoCommand CreatePolygonRemoveComand(PolygonCollection polygonCollection, Polygon polygon)
+        public IUndoRedoCommand CreatePolygonRemoveCommand(PolygonCollection polygonCollection, Polygon polygon)
         {
             return new PolygonRemoveCommand(polygonCollection, new List<Polygon>() { polygon });
         }
 
-        public IUndoRedoCommand CreatePolygonRemoveComand(PolygonCollection polygonCollection, List<Polygon> polygonsToRemove)
+        public IUndoRedoCommand CreatePolygonRemoveCommand(PolygonCollection polygonCollection, List<Polygon> polygonsToRemove)
         {
             return new PolygonRemoveCommand(polygonCollection, polygonsToRemove);
         }
