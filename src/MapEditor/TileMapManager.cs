@@ -256,8 +256,7 @@ namespace MapEditor
 			rectPen.Dispose();
 			selRect.X = selRect.Y = selRect.Width = selRect.Height = 0;
 			picBox.Image.Dispose();
-			picBox.Image = (Image)rectImage.Clone();
-			rectImage.Dispose();
+			picBox.Image = rectImage;
 		}
 
 		public void InitScrollBars(VScrollBar vScroll, HScrollBar hScroll, PictureBox picBox)
